@@ -48,7 +48,7 @@ public class BigCircleControl : BoxControl {
 		}
 		destroyBox=true;
 		// Plinker effects are instantiated; other types come from the asset pool.
-		if(explodeType==BlockEffect.PLINKER){
+		if(explodeType==PooledAsset.PLINKER){
 			Instantiate(explodeEffect,transform.position+new Vector3(0,0,10),explodeEffect.transform.transform.rotation);						
 		}else{
 

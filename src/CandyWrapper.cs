@@ -28,7 +28,7 @@ public class CandyWrapper : BoxControl, Wrappable {
 		}
 		destroyBox = true;
 		GameController gm = GameController.getGameController();
-		if(explodeType == ExplodeType.PURPLE) {
+		if(explodeType == PooledAsset.PURPLE) {
 			// The purple type draws from a dedicated grape pool entry; every other type is used
 			// directly as the pool key.
 			GameObject newExplosion = (GameObject)AssetPool.getPool().getAsset(PooledAsset.GRAPE_EXPLODE);

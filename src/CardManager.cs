@@ -359,6 +359,7 @@ public class CardManager : MonoBehaviour {
 		exitBlocked = false;
 		hideBigGrid();
 
+		GameObject castCard = currentCard;
 		GameObject cardLaunchObj = (GameObject)Instantiate(getCardLauncher(currentCard.GetComponent<CardControl>().cardType));
 		Debug.Log(currentCard.GetComponent<CardControl>().cardType);
 		//place the card on the board
@@ -375,8 +376,7 @@ public class CardManager : MonoBehaviour {
 		yield return StartCoroutine(cardLaunchObj.GetComponent<CardLauncher>().launchCard(currentCard.GetComponent<CardControl>(), this));
 		
 
-		// Takes the front entry off the strip list, whichever card was pressed.
-		cardPhysList.RemoveFirst();
+		cardPhysList.Remove(castCard);
 
 		if (cardPhysList.Count > 0) {
 			currentCard = cardPhysList.First.Value;

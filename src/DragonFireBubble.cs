@@ -108,7 +108,6 @@ public class DragonFireBubble : BoxControl {
 			gm.soundStorage.playSound(SoundType.BLOCK_BREAK);
 			Instantiate(finalExplode,transform.position,finalExplode.transform.rotation);
 			gm.removeHomingFlying();
-			gm.registerBlockExplode(gameObject,false,false,true);
 			Destroy (gameObject);
 		}
 		gm.registerBlockExplode(gameObject,false,false,true);

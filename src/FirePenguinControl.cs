@@ -50,6 +50,7 @@ public class FirePenguinControl : Projectile {
 	{
 		returned = false;
 		inPosition = false;
+		launchStartTime = Time.time;
 		gm = gameController;
 		Vector2 force = direction * launchForce;
 		GetComponent<Rigidbody2D>().AddForce(force);

@@ -1037,6 +1037,7 @@ public class GameController : MonoBehaviour, InputLockable {
       registerBossDestroyCount = false;
       dragonFlame = false;
       buyContinueCount = 0;
+      moves = 0;
       levelLabelParent.ResetToBeginning();
       levelLabelParent.enabled = false;
       cannonPieces = null;

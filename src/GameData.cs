@@ -406,8 +406,7 @@ public class GameData : MonoBehaviour
 		for (int i = 0; i < onCurrencyUpdate.Count; i++)
 		{
 			
-			// Listeners get 0 for gems here, unlike giveStarPower which passes the real gem count.
-			onCurrencyUpdate[i].Invoke(0, starPowerCount);
+			onCurrencyUpdate[i].Invoke(gemCount, starPowerCount);
 		}
 		PlayerPrefs.SetInt("StarPowerCount", starPowerCount);
 		if(GameController.getGameController()!=null)
@@ -422,7 +421,7 @@ public class GameData : MonoBehaviour
 		starPowerCount = amount;
 		for (int i = 0; i < onCurrencyUpdate.Count; i++)
 		{
-			onCurrencyUpdate[i].Invoke(0, starPowerCount);
+			onCurrencyUpdate[i].Invoke(gemCount, starPowerCount);
 		}
 	}
 
@@ -449,7 +448,7 @@ public class GameData : MonoBehaviour
 		for (int i = 0; i < onCurrencyUpdate.Count; i++)
 		{
 			
-			onCurrencyUpdate[i].Invoke(0, starPowerCount);
+			onCurrencyUpdate[i].Invoke(gemCount, starPowerCount);
 		}
 		PlayerPrefs.SetInt("StarPowerCount", starPowerCount);
 		if(GameController.getGameController()!=null)
@@ -849,7 +848,7 @@ public class GameData : MonoBehaviour
 			return CardType.LIGHTNING_CARD;
 		}
 
-		if (lev == natureUnlock)
+		if (lev == heartUnlock)
 		{
 			return CardType.HEART_CARD;
 		}

@@ -850,7 +850,7 @@ public class HouseBuilder : MonoBehaviour, HandleInput, InputLockable {
             case BuildingGroup.QUIRK_LEFT:
                 return "Flair";
             case BuildingGroup.QUIRK_RIGHT:
-                return "Battlement";
+                return "Flair";
             case BuildingGroup.PATH_TOP_ORNAMENTS:
                 return "Garden";
             case BuildingGroup.PATH_TOP:

@@ -4,7 +4,7 @@
 /// "n@40  ". The bare "R     " and "b     " cells carry no '@' and no number. An empty cell is six
 /// spaces. Keep new entries in the same form and width.
 /// </summary>
-public class LevelSets{
+public partial class LevelSets{
 
 	/// <summary>
 	/// Returns the layout for stage lev as a [row, column] grid, and there are three outcomes.

@@ -5,7 +5,7 @@ using UnityEngine;
 /// is cached between calls, so a caller that looks up the same level often has to keep the result
 /// itself.
 /// </summary>
-public class LevelSets {
+public partial class LevelSets {
     /// <summary>
     /// Returns the grid for level lev as a [rows, 7] array: the first index is the row and the
     /// second the column. Callers must keep three results apart. Levels 41, 42, 44, 45, 47, 48, 50

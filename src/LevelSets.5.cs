@@ -2,7 +2,7 @@
 /// LevelSets holds only static layout data and no state, so getLevels5 gives the same result for
 /// the same number on every call.
 /// </summary>
-public class LevelSets
+public partial class LevelSets
 {
 	/// <summary>
 	/// Returns the layout for levels 81 through 100 plus 612. Callers must tell three outcomes

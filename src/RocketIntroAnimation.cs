@@ -119,9 +119,8 @@ public class RocketIntroAnimation : TutAnimation {
 
 				while(Vector3.Distance(pengLoc, rTo) > 0.01f) {
 
-					// Rotation steps from this component's own localRotation rather than the
-					// rocket's, turning at most 6 degrees per frame.
-					rocketPeng.transform.rotation = Quaternion.RotateTowards(transform.localRotation, targRotation, 6f);
+					// Turns at most 6 degrees per frame.
+					rocketPeng.transform.rotation = Quaternion.RotateTowards(rocketPeng.transform.rotation, targRotation, 6f);
 					// maxMove is the distance covered per frame. If it is zero or negative the
 					// loop never reaches the target.
 					rocketPeng.transform.localPosition = Vector3.MoveTowards(pengLoc, rTo, maxMove);

@@ -1,0 +1,46 @@
+/// <summary>
+/// The effects AssetPool hands out, in the order AssetPool.getPrefab maps them. The last four have
+/// no prefab of their own: BLACK_CHERRY_EXPLODE and PURPLE are shown with the grape effect and
+/// PLINKER with the block's own explodeEffect by the blocks that use them, and NONE means no effect.
+/// </summary>
+public enum PooledAsset
+{
+	PINK_EXPLODE,
+	YELLOW_EXPLODE,
+	BIG_POP,
+	SMOKE_PUFF,
+	STAR_BURST_UI,
+	MULTI_EXPLODE,
+	EXTRA_PENGUIN,
+	HOMING_FIREBALL,
+	ROW_COL_CLEAR,
+	CANNON_EXPLODE_LEFT,
+	CANNON_EXPLODE_RIGHT,
+	ELECTRIC_PULSE,
+	SCORE_TEXT,
+	SCORE_TEXT_SUPER,
+	BIG_TEXT,
+	GRAPE_EXPLODE,
+	FIREWORK_BUBBLE,
+	CHEAP_EXPLODE,
+	WIN_FIREWORKS1,
+	WIN_FIREWORKS2,
+	WIN_FIREWORKS3,
+	WIN_FIREWORKS4,
+	DANCING_FIREWORK,
+	PORTAL_EFFECT,
+	WRAPPER_BREAK,
+	RED_WRAPPER_BREAK,
+	JAM_BURST,
+	JAM_BURST_BIG,
+	BREAKABLE_ICE,
+	CANNON_EXPLODE,
+	SUCCESS_FIREWORKS,
+	HOMING_CLOUD,
+	CLOUD_EXPLODE,
+	HOMING_CLOUD_BOSS,
+	BLACK_CHERRY_EXPLODE,
+	PURPLE,
+	PLINKER,
+	NONE
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Told when one of its parts (a boss arm) is destroyed.
+/// </summary>
+public interface RegisterDestroy {
+
+	void registerDestroy();
+
+}
