@@ -1,10 +1,34 @@
 using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 
+/// <summary>
+/// The start: registers the scenes and prefabs as the Unity player would load them, opens the first
+/// scene and runs the typed commands (from standard input, or from a file given as the argument).
+/// Options: --scene NAME opens another scene first.
+/// </summary>
 public static class Program
 {
-    public static int Main(string[] args)
-    {
-        Console.WriteLine("The game host: nothing to start yet.");
-        return 0;
-    }
+	public static int Main(string[] args)
+	{
+		string file = null, scene = "Main";
+		for (int i = 0; i < args.Length; i++)
+		{
+			if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
+			else file = args[i];
+		}
+		Scenes.Register();
+		SceneManager.LoadScene(scene);
+		Engine.Step(1f / 60f);
+		Commands commands = new Commands(Console.Out);
+		TextReader input = file != null ? new StreamReader(file) : Console.In;
+		string line;
+		while ((line = input.ReadLine()) != null)
+		{
+			if (file != null) Console.WriteLine("> " + line);
+			if (!commands.Run(line)) break;
+		}
+		return 0;
+	}
 }

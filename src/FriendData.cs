@@ -279,8 +279,8 @@ public class FriendData : MonoBehaviour {
 
 
 		string lastHouse = string.Empty;
-		if(PlayerPrefs.HasKey("LastHBDataBatch")){
-			lastHouse = PlayerPrefs.GetString("LastHBDataBatch");
+		if(PlayerPrefs.HasKey("PFDataSentHBData")){
+			lastHouse = PlayerPrefs.GetString("PFDataSentHBData");
 		}
 		//update completed house items
 		string hBComplete = string.Empty;
@@ -294,7 +294,7 @@ public class FriendData : MonoBehaviour {
 				}
 			}
 		}
-		if(hbItemCount > 0 && !hBComplete.Equals(lastHouse)){
+		if(hbItemCount > 0 && !hBComplete.Equals(lastHouse + ",")){
 			// Removes the trailing comma before upload.
 			hBComplete = hBComplete.Substring(0,hBComplete.Length-1);
 			dataSet = addToDataSet(dataSet, "HBData", hBComplete);

@@ -603,6 +603,7 @@ public class GameController : MonoBehaviour, InputLockable {
 
       powerupBar.init();
       powerupBar.setupPowerups();
+      cardManager.init(gameData.getCardCounts());
 
       int musicCount = soundStorage.getMusicOptions();
       musicOption = UnityEngine.Random.Range(0, musicCount);
@@ -4628,7 +4629,7 @@ public class GameController : MonoBehaviour, InputLockable {
 
    public void notifyCardsOpened() {
       if (currentLevel.interactPreviewer != null && previewer != null) {
-         if (previewer.GetComponent<InteractPreview>().cardTut) {
+         if (FindObjectOfType<InteractPreview>().cardTut) {
             previewer.notifyPowerupPressed();
          }
       }
@@ -4637,7 +4638,7 @@ public class GameController : MonoBehaviour, InputLockable {
 
    public void notifyCardCast() {
       if (currentLevel.interactPreviewer != null && previewer != null) {
-         if (previewer.GetComponent<InteractPreview>().cardTut) {
+         if (FindObjectOfType<InteractPreview>().cardTut) {
             previewer.setCardTapDone(true);
          }
       }

@@ -31,7 +31,7 @@ public class MarkerControl : MonoBehaviour, Pressable {
             startBuilding(new DateTime(Convert.ToInt64(time)));
         } else {
             state = MarkerState.OPEN;
-            setDisplay(hb.buildMarker).GetComponentInChildren<BuildMarker>().init(bg, hb);
+            setDisplay(hb.buildMarker).GetComponentInChildren<BuildMarker>(true).init(bg, hb);
         }
         hb.addToActiveList(gameObject);
     }
@@ -45,15 +45,16 @@ public class MarkerControl : MonoBehaviour, Pressable {
         this.index = index;
         DateTime now = DateTime.Now;
         hb.addBuildingMarkerToPrefs(bg, index, now + HouseBuilder.getBuildTime(bg));
-        startBuilding(now);
         gameObject.SetActive(true);
+        startBuilding(now);
         hb.addToActiveList(gameObject);
     }
 
     private void startBuilding(DateTime started) {
         finishTime = started + HouseBuilder.getBuildTime(bg);
         state = MarkerState.BUILDING;
-        timerLabel = setDisplay(hb.currentlyBuildingMarker).GetComponentInChildren<TMPro.TextMeshPro>();
+        // The marker may be hidden (friend visit, option panel) when a restored or new build starts.
+        timerLabel = setDisplay(hb.currentlyBuildingMarker).GetComponentInChildren<TMPro.TextMeshPro>(true);
         shownSeconds = -1;
         updateTimer();
     }

@@ -44,14 +44,14 @@ public class PlayFabBatchUpator : MonoBehaviour  {
 				foreach(KeyValuePair<string, string> entry in data){
 					// Keys that start with "LB" are leaderboard values. Their stored value is kept
 					// under the key without the prefix, so "LBstars" is stored as "PFLBstars".
-					// Other keys only get a sent marker.
+					// Other keys keep their sent value, which FriendData compares.
 					if(entry.Key.StartsWith("LB")){
 						string endKey = entry.Key;
 						endKey = endKey.Substring(2, endKey.Length - 2);
 						PlayerPrefs.SetString(("PFLB" + endKey), entry.Value);
 					}
 					else{
-						PlayerPrefs.SetString("PFDataSent" + entry.Key, "true");
+						PlayerPrefs.SetString("PFDataSent" + entry.Key, entry.Value);
 					}
 				}
 			

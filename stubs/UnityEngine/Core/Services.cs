@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine): Screen, Application, Ping, PlayerPrefs, Resources, Debug and JsonUtility.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Serialization;
@@ -109,6 +111,15 @@ namespace UnityEngine
 
 		// Re-reads the file (whose path may have changed) at the next access.
 		public static void Reload() { store = null; }
+
+		// For the host's "prefs" command: every key with its value as text.
+		public static IEnumerable<KeyValuePair<string, string>> All()
+		{
+			Store s = Data;
+			return s.ints.Select(k => new KeyValuePair<string, string>(k.Key, k.Value.ToString()))
+				.Concat(s.floats.Select(k => new KeyValuePair<string, string>(k.Key, k.Value.ToString(CultureInfo.InvariantCulture))))
+				.Concat(s.strings);
+		}
 
 		public static void Save()
 		{

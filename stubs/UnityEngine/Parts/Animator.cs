@@ -1,21 +1,20 @@
-// Stand-in for the Unity engine (UnityEngine): Animator, which keeps its parameters and the state it was told to play.
+// Stand-in for the Unity engine (UnityEngine): Animator, which keeps the parameters it is given.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
-        readonly HashSet<string> m_Triggers = new HashSet<string>();
-        readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
-        readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
+        // Parameters are not copied with the object: a copy starts from the defaults, as in Unity.
+        [NonSerialized] readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
+        [NonSerialized] readonly HashSet<string> m_Triggers = new HashSet<string>();
+        [NonSerialized] readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
+        [NonSerialized] readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
 
         [SerializeField] float m_Speed = 1f;
 
         public float speed { get => m_Speed; set => m_Speed = value; }
-
-        // The state last started with Play ("" until then).
-        public string currentState { get; private set; } = "";
 
         public void SetBool(string name, bool value) { m_Bools[name] = value; }
         // As in Unity, GetBool also reads a trigger that is set and not yet consumed.
@@ -26,8 +25,5 @@ namespace UnityEngine
         public int GetInteger(string name) => m_Ints.TryGetValue(name, out int i) ? i : 0;
         public void SetFloat(string name, float value) { m_Floats[name] = value; }
         public float GetFloat(string name) => m_Floats.TryGetValue(name, out float f) ? f : 0f;
-
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { currentState = stateName; }
-        public void Rebind() { m_Bools.Clear(); m_Triggers.Clear(); m_Ints.Clear(); m_Floats.Clear(); currentState = ""; }
     }
 }

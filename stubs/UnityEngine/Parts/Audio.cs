@@ -29,9 +29,9 @@ namespace UnityEngine
         [SerializeField] bool m_Mute;
         [SerializeField] bool m_PlayOnAwake = true;
 
-        // Playback: the game time at which the clip was (or will be) at position 0.
-        bool m_Playing, m_Paused;
-        float m_StartedAt, m_PausedAt, m_OneShotsEndAt;
+        // Playback, not copied: the game time at which the clip was (or will be) at position 0.
+        [NonSerialized] bool m_Playing, m_Paused;
+        [NonSerialized] float m_StartedAt, m_PausedAt, m_OneShotsEndAt;
 
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
         public float volume { get => m_Volume; set => m_Volume = Mathf.Clamp01(value); }
@@ -67,6 +67,10 @@ namespace UnityEngine
                 else m_StartedAt = Time.time - value / Speed;
             }
         }
+
+        // The engine sends these when the source becomes active and enabled, or stops being so.
+        void OnEnable() { if (m_PlayOnAwake && m_Clip != null) Play(); }
+        void OnDisable() { Stop(); }
 
         bool CanPlay()
         {
