@@ -49,6 +49,7 @@ public static partial class Scenes
 		if (string.IsNullOrEmpty(dir)) dir = Path.Combine(Directory.GetCurrentDirectory(), "editor");
 		Directory.CreateDirectory(Path.Combine(dir, "LevelSets"));
 		Directory.CreateDirectory(Path.Combine(dir, "IceSets"));
+		Directory.CreateDirectory(Path.Combine(dir, "ProperLevels"));
 		Directory.SetCurrentDirectory(dir);
 		Transform ui = UI(new Vector3(100, 0, 0));
 		GameObject field = Make.Prefab("Field", g =>
@@ -81,5 +82,8 @@ public static partial class Scenes
 		gen.initString = "Pink";
 		gen.initVal = 1;
 		gen.assignVal = 5;
+		string[] names = { "Save", "Read", "Export", "Assign Value", "Add Column", "Delete Column", "Delete Column Left", "Add Row", "Delete Row", "Add Row Above", "Delete Row Above" };
+		EventDelegate.Callback[] actions = { gen.saveFields, () => gen.readFields(), gen.writeLevelProper, gen.assignValToSelected, gen.addCol, gen.delCol, gen.delColLeft, gen.addRow, gen.delRow, gen.addRowAbove, gen.deleteRowAbove };
+		for (int i = 0; i < names.Length; i++) Make.Button(names[i], ui, actions[i], 300, 560 - i * 70);
 	}
 }

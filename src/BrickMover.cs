@@ -3,7 +3,7 @@ using System.Collections;
 
 /// <summary>
 /// Sits on the board object (GameController.brickParent) and slides the whole board down: in
-/// block-drop levels one step per wave, in fixed levels by the rows cleared, in rocket levels by the
+/// block-drop levels one row per wave, in fixed levels by the rows cleared, in rocket levels by the
 /// rows the rocket penguin climbed. While locked or held the slide pauses where it is.
 /// </summary>
 public class BrickMover : MonoBehaviour, InputLockable {
@@ -16,6 +16,7 @@ public class BrickMover : MonoBehaviour, InputLockable {
 	Vector3 fromPos;
 	Vector3 toPos;
 	Vector3 homePos;
+	Vector3 target;
 	TweenPosition tween;
 	LevelControl level;
 	int pendingRows;
@@ -28,8 +29,7 @@ public class BrickMover : MonoBehaviour, InputLockable {
 	}
 
 	/// <summary>
-	/// from is where reset puts the board and to is where move takes it; their difference is also
-	/// the step of one block-drop wave.
+	/// from is where reset puts the board and to is where move takes it.
 	/// </summary>
 	public void setPositions(Vector3 from, Vector3 to) {
 		fromPos = from;
@@ -60,13 +60,11 @@ public class BrickMover : MonoBehaviour, InputLockable {
 	}
 
 	/// <summary>
-	/// One block-drop wave: the board moves down by one step from where the last wave left it.
+	/// One block-drop wave: the board moves down one row from where it is headed.
 	/// </summary>
 	public void runDropDown() {
-		Vector3 step = toPos - fromPos;
-		fromPos = toPos;
-		toPos = toPos + step;
-		slideTo(toPos, dropTime);
+		float rowHeight = GameController.getGameController().getModBrickHeight();
+		slideTo(headedTo() - new Vector3(0f, rowHeight, 0f), dropTime);
 	}
 
 	/// <summary>
@@ -92,7 +90,7 @@ public class BrickMover : MonoBehaviour, InputLockable {
 		if (rows <= 0) {
 			return;
 		}
-		toPos = toPos - new Vector3(0f, rowHeight * rows, 0f);
+		toPos = headedTo() - new Vector3(0f, rowHeight * rows, 0f);
 		move();
 	}
 
@@ -113,8 +111,17 @@ public class BrickMover : MonoBehaviour, InputLockable {
 		exception = val;
 	}
 
-	void slideTo(Vector3 target, float time) {
-		tween = TweenPosition.Begin(gameObject, time, target);
+	/// <summary>
+	/// The end of the slide under way, else where the board stands (GameController may have placed
+	/// it directly).
+	/// </summary>
+	Vector3 headedTo() {
+		return doingMove ? target : transform.localPosition;
+	}
+
+	void slideTo(Vector3 to, float time) {
+		target = to;
+		tween = TweenPosition.Begin(gameObject, time, to);
 		if (!tween.enabled) {
 			doingMove = false;
 			return;

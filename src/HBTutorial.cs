@@ -149,10 +149,6 @@ public class HBTutorial : MonoBehaviour {
 	private void applyInput() {
 		DialogueNode.EndsOn e = current.endsOn;
 		setTapCatcher(moreLines() || e == DialogueNode.EndsOn.TAP);
-		if (houseBuilder != null) {
-			// Stars are spots too; they are caught only when a step asks for it.
-			houseBuilder.setIgnoreStarPress(e != DialogueNode.EndsOn.STAR && e != DialogueNode.EndsOn.PRESS);
-		}
 		if (platformLevels != null && e == DialogueNode.EndsOn.GO_HOME) {
 			platformLevels.setHomeOverride(true);
 		}
@@ -228,6 +224,13 @@ public class HBTutorial : MonoBehaviour {
 	}
 
 	void Update() {
+		if (houseBuilder != null && !finished) {
+			// Stars are spots too; they are caught only when a step asks for it. Set here rather
+			// than as a step starts: HouseBuilder tells the tutorial of a press before passing it
+			// on, and the press that ends a step must still reach the star under it.
+			DialogueNode.EndsOn e = current != null ? current.endsOn : DialogueNode.EndsOn.TAP;
+			houseBuilder.setIgnoreStarPress(e != DialogueNode.EndsOn.STAR && e != DialogueNode.EndsOn.PRESS);
+		}
 		if (current == null || moreLines()) return;
 		float shown = Time.time - lineShownAt;
 		switch (current.endsOn) {

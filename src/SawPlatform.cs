@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-public class SawPlatform : Machine {
+public class SawPlatform : Machine, MoveEndUpdate {
 
 	public CircleCollider2D circCollider;
 

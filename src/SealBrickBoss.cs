@@ -210,8 +210,8 @@ public class SealBrickBoss : WalrusBoss, RegisterDestroy
 			// Every 35th wall bubble is yellow, the rest pink; the count keeps running across
 			// walls, so the first bubble ever is yellow.
 			gameObject = ((bubbleWallBubbleCount % 35 != 0) ? formBubble(vector, null, 1, bubbleVal, 0f, gameController.pinkBlock, miniBoss: false) : formBubble(vector, null, 1, bubbleVal, 0f, gameController.yellowBlock, miniBoss: false));
-			gameObject.GetComponent<BoxControl>().setExplodeScore(100, raining: false);
-			gameController.formMachineBubble(gameObject, 0.2f, slider: true);
+			gameObject.GetComponent<BoxControl>().setExplodeScore(100, false);
+			gameController.formMachineBubble(gameObject, 0.2f, true);
 			gameObject.GetComponent<Box>().setTimedMove(wallSpeed);
 			gameObject.GetComponent<Box>().ignoreRegister = false;
 			bubbleWallBubbleCount++;
@@ -311,7 +311,7 @@ public class SealBrickBoss : WalrusBoss, RegisterDestroy
 			if (octoLeg != null && !octoLeg.dead)
 			{
 				GameObject gameObject = formBubble(octoLeg.spawnPos.transform.position, null, 1, bubbleVal, 0f, gm.pinkBlock, miniBoss: false);
-				gm.formMachineBubble(gameObject, 0.2f, slider: true);
+				gm.formMachineBubble(gameObject, 0.2f, true);
 				gameObject.GetComponent<Box>().setTimedMove(moveSpeed);
 				gameObject.GetComponent<Box>().ignoreRegister = false;
 				bubblesSpawned++;

@@ -119,6 +119,7 @@ namespace UnityEngine
 			try { build(); }
 			finally { buildDepth--; }
 			if (buildDepth > 0) return;
+			foreach (Component c in components.ToList()) FieldCopier.FillEmpty(c);
 			foreach (GameObject g in objects.ToList())
 				if (g.live && g.transform.parentField == null && g.activeInHierarchy) Activate(g);
 		}
@@ -379,18 +380,19 @@ namespace UnityEngine
 			return null;
 		}
 
-		// With an argument, a method that takes it; else one without parameters; else one given null.
+		// A method without parameters where there is one (the level editor's HoverSelector has both forms of
+		// OnDragOver and selects in the one without); else one that takes the argument; else one given null.
 		internal static MethodInfo Pick(Type type, string name, object arg, out object[] args)
 		{
 			MethodInfo[] all = All(type, name);
+			foreach (MethodInfo m in all)
+				if (m.GetParameters().Length == 0) { args = NoArgs; return m; }
 			if (arg != null)
 				foreach (MethodInfo m in all)
 				{
 					ParameterInfo[] ps = m.GetParameters();
 					if (ps.Length == 1 && ps[0].ParameterType.IsInstanceOfType(arg)) { args = new[] { arg }; return m; }
 				}
-			foreach (MethodInfo m in all)
-				if (m.GetParameters().Length == 0) { args = NoArgs; return m; }
 			foreach (MethodInfo m in all)
 			{
 				Type p = m.GetParameters()[0].ParameterType;

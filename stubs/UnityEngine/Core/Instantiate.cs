@@ -112,7 +112,27 @@ namespace UnityEngine
 
 		internal void CopyFields(object from, object to)
 		{
-			foreach (FieldInfo f in Fields(from.GetType())) f.SetValue(to, Map(f.GetValue(from)));
+			foreach (FieldInfo f in Fields(from.GetType())) f.SetValue(to, Map(f.GetValue(from)) ?? Empty(f));
+		}
+
+		// Unity's deserialisation (of a copy, or of a loaded scene) leaves no game field null that it saves by
+		// value: strings become "", arrays and lists empty, serializable classes new.
+		internal static void FillEmpty(object component)
+		{
+			foreach (FieldInfo f in Fields(component.GetType()))
+				if (f.GetValue(component) == null) f.SetValue(component, Empty(f));
+		}
+
+		static object Empty(FieldInfo f)
+		{
+			Type t = f.FieldType;
+			if (f.DeclaringType.Assembly == stubs || typeof(Object).IsAssignableFrom(t)) return null;
+			if (t == typeof(string)) return "";
+			if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+			if (!SerializableClass(t)) return null;
+			return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 		}
 
 		static FieldInfo[] Fields(Type type)
