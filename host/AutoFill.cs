@@ -35,6 +35,7 @@ public static class AutoFill
 				object value = f.GetValue(component);
 				if (f.FieldType.IsArray)
 				{
+					if (f.FieldType.GetArrayRank() != 1) continue;
 					if (value != null && ((Array)value).Length > 0) continue;
 					Type e = f.FieldType.GetElementType();
 					if (!Fillable(e)) continue;

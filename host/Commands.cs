@@ -100,6 +100,13 @@ public class Commands
 	public static GameObject Find(string name)
 	{
 		List<GameObject> named = Engine.Objects.Where(g => g.activeInHierarchy && g.name == name).ToList();
+		if (named.Count == 0)
+		{
+			// By what it shows: the nearest object that takes presses above a label with that text.
+			foreach (GameObject g in Engine.Objects.Where(g => g.activeInHierarchy && TextOf(g) == name))
+				for (Transform t = g.transform; t != null; t = t.parent)
+					if (TakesPresses(t.gameObject)) return t.gameObject;
+		}
 		return named.FirstOrDefault(g => TakesPresses(g)) ?? named.FirstOrDefault();
 	}
 
@@ -126,10 +133,10 @@ public class Commands
 		return fallback;
 	}
 
-	/// <summary>Every active object that shows something: its name, position, text, and [press] if it takes taps.</summary>
+	/// <summary>Every active object on screen that shows something: its name, position, text, and [press] if it takes taps.</summary>
 	public void Look(string filter)
 	{
-		foreach (GameObject g in Engine.Objects.Where(g => g.activeInHierarchy))
+		foreach (GameObject g in Engine.Objects.Where(g => g.activeInHierarchy && OnScreen(g.transform.position)))
 		{
 			string text = TextOf(g);
 			bool press = TakesPresses(g);
@@ -139,6 +146,15 @@ public class Commands
 				+ (text != null ? " \"" + text.Replace("\n", " ") + "\"" : "") + (press ? " [press]" : "");
 			if (filter.Length == 0 || line.IndexOf(filter, StringComparison.OrdinalIgnoreCase) >= 0) output.WriteLine(line);
 		}
+	}
+
+	static bool OnScreen(Vector3 world)
+	{
+		return Camera.allCameras.Any(c =>
+		{
+			Vector3 v = c.WorldToViewportPoint(world);
+			return v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1;
+		});
 	}
 
 	static string Fmt(float f)

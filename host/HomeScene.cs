@@ -88,7 +88,8 @@ public static partial class Scenes
 			"houseBuilderTut", "secondaryTut", "bigCloudCover", "bigCloudCoverLeft", "buildMarker", "currentlyBuildingMarker",
 			"readyMarker", "friendPrefab", "inviteFriendsPanel", "loadingFacebookFriendPanel", "rewardItem" });
 		RegisterHomeResources();
-		SoundStorage sound = HomePersistentObjects();
+		HomeFriendLoad friendLoad;
+		SoundStorage sound = HomePersistentObjects(out friendLoad);
 
 		GameObject camObj = Make.Obj("Main Camera", null, HomeView.x, HomeView.y, -10);
 		camObj.tag = "MainCamera";
@@ -146,24 +147,25 @@ public static partial class Scenes
 			HomeStep(DialogueNode.EndsOn.TAP, "Bonus stars give star power. Visit your friends to find more!"),
 		});
 
-		AutoFill.Fill(hb);
-		// Run-time state, empty at start: a selected spot would block every tap.
-		hb.currentMarker = null;
-		hb.selectedOption = null;
-		hb.peepFriend = null;
-		hb.youFriendItem = null;
-
 		InputHandler input = Make.Add<InputHandler>("InputHandler");
 		input.platLevels = hb.gameObject;
 		input.ignoreGm = true;
+
+		if (friendLoad != null)
+		{
+			friendLoad.houseBuilder = hb.gameObject;
+			hb.gameObject.SetActive(false);
+		}
 	}
 
 	/// <summary>
 	/// The persistent objects HouseBuilder and its parts find. Loaded from Main they already exist (they
-	/// survive the load); opened directly, the scene makes them, and starts them as Main's map would.
+	/// survive the load); opened directly, the scene makes them, and starts them as Main's map would
+	/// (friendLoad: the friend data load that HouseBuilder then waits for).
 	/// </summary>
-	static SoundStorage HomePersistentObjects()
+	static SoundStorage HomePersistentObjects(out HomeFriendLoad friendLoad)
 	{
+		friendLoad = null;
 		if (GameData.getGameData() == null)
 		{
 			GameObject g = Make.Obj("GameData");
@@ -190,10 +192,12 @@ public static partial class Scenes
 			FriendData fd = Make.Add<FriendData>("FriendData");
 			// Lets the first load through the half-hour throttle, as on the map's first opening.
 			fd.firstLoad = true;
+			// The built-in friends' crowns are scored against the levels' gold scores.
+			if (Resources.Load("Levels/Level1ngen") == null) Levels.Register();
 			List<FriendItem> anims = new List<FriendItem>();
 			foreach (GameObject f in HomeDefaultFriendPrefabs()) anims.Add(f.GetComponent<FriendItem>());
 			fd.animFriends = anims.ToArray();
-			fd.gameObject.AddComponent<HomeFriendLoad>();
+			friendLoad = fd.gameObject.AddComponent<HomeFriendLoad>();
 		}
 		return sound;
 	}
@@ -652,12 +656,27 @@ public static partial class Scenes
 }
 
 /// <summary>
-/// Opened without Main, the scene starts the friend data load that the map starts on its way here.
+/// Opened without Main, the scene starts the friend data load that the map starts on its way here,
+/// and starts HouseBuilder once it is done: from the map, the friend strip and its bonus stars are
+/// there before HouseBuilder starts (its Start adds the "You" bonus star to them).
 /// </summary>
 public class HomeFriendLoad : MonoBehaviour
 {
-	void Start()
+	public GameObject houseBuilder;
+	// The load needs no network here; should it never end, the house still opens.
+	const float MaxWait = 3f;
+	float started;
+
+	void Awake()
 	{
+		started = Time.time;
 		if (!FriendData.friendData.created && !FriendData.loadingUsers) FriendData.friendData.loadFriends();
+	}
+
+	void Update()
+	{
+		if (!FriendData.friendData.created && Time.time - started < MaxWait) return;
+		if (houseBuilder != null) houseBuilder.SetActive(true);
+		Destroy(this);
 	}
 }

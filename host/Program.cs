@@ -6,7 +6,8 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// The start: registers the scenes and prefabs as the Unity player would load them, opens the first
 /// scene and runs the typed commands (from standard input, or from a file given as the argument).
-/// Options: --scene NAME opens another scene first.
+/// Options: --scene NAME opens another scene first; --test LEVEL starts Main in GameController's test
+/// mode on that level (testLevelSet, testLevel), with the runtime level builder.
 /// </summary>
 public static class Program
 {
@@ -16,6 +17,7 @@ public static class Program
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
+			else if (args[i] == "--test" && i + 1 < args.Length) Scenes.TestLevel = int.Parse(args[++i]);
 			else file = args[i];
 		}
 		Scenes.Register();

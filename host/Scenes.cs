@@ -9,6 +9,8 @@ public static partial class Scenes
 {
 	public static void Register()
 	{
+		SceneManager.Register("Main", BuildMain);
+		SceneManager.Register("HomeBuilder", BuildHome);
 		SceneManager.Register("Examples", BuildExamples);
 		SceneManager.Register("LevelEditor", BuildLevelEditor);
 	}

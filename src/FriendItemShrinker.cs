@@ -13,7 +13,8 @@ public class FriendItemShrinker : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if(leftWidget == null){
+		// A tile taken off the strip (NGUITools.Destroy unparents it) lives on to the end of the frame.
+		if(leftWidget == null || transform.parent == null){
 			return;
 		}
 		// Within 40 units of either edge the item shrinks linearly, scale = distance / 40.

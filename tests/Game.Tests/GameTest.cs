@@ -1,5 +1,9 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -17,6 +21,24 @@ public abstract class GameTest : IDisposable
 	protected readonly Commands Player;
 	readonly string cwd = Directory.GetCurrentDirectory();
 
+	// The game keeps its singletons and caches in static fields, which a new process would start
+	// with; each test puts them back to those first values.
+	static readonly List<KeyValuePair<FieldInfo, object>> firstStatics = typeof(GameData).Assembly.GetTypes()
+		.Where(t => !t.ContainsGenericParameters)
+		.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+		.Where(f => !f.IsLiteral && !f.IsInitOnly)
+		.Select(f => new KeyValuePair<FieldInfo, object>(f, f.GetValue(null))).ToList();
+
+	static void RestoreStatics()
+	{
+		foreach (KeyValuePair<FieldInfo, object> kv in firstStatics)
+		{
+			object v = kv.Value;
+			if (v is IEnumerable && !(v is string) && !(v is Array)) v = Activator.CreateInstance(v.GetType());
+			kv.Key.SetValue(null, v);
+		}
+	}
+
 	protected GameTest()
 	{
 		Dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
@@ -26,6 +48,11 @@ public abstract class GameTest : IDisposable
 		Environment.SetEnvironmentVariable("GAME_PLAYFAB_FILE", Path.Combine(Dir, "playfab.json"));
 		Environment.SetEnvironmentVariable("GAME_FACEBOOK_FILE", null);
 		Engine.Reset();
+		RestoreStatics();
+		Facebook.Unity.FB.LogOut();
+		PlayFab.PlayFabClientAPI.ForgetAllCredentials();
+		UnityEngine.Purchasing.StandInStore.ApprovePurchases = false;
+		GoogleAnalyticsV3.Events.Clear();
 		PlayerPrefs.Reload();
 		Scenes.Register();
 		Player = new Commands(Screen);
