@@ -38,6 +38,8 @@ public static class MainPrefabs
 	/// <summary>The birds' layer: they bounce off blocks and walls, not off each other.</summary>
 	public const int BirdLayer = 10;
 	public const int UILayer = 5;
+	/// <summary>The level builder's tap planes: the only layer the world camera sends presses to.</summary>
+	public const int TestPlaneLayer = 11;
 	/// <summary>How far (world units) the UI camera slides aside to show the shop.</summary>
 	public const float UISlide = 1.2f;
 
@@ -596,8 +598,10 @@ public static class MainPrefabs
 				g.AddComponent<SpriteRenderer>().sprite = Spr(n, 0.6f, 0.6f);
 				SideCannon sc = g.AddComponent<SideCannon>();
 				sc.posTween = TPos(g, Vector3.zero, Vector3.zero);
-				sc.spawnPoint = Make.Obj("SpawnPoint", g.transform, n == "leftSideCannon" ? 0.5f : -0.5f, 0);
-				sc.acrossSpeed = 1.5f;
+				// The cannons stop at x ±3.78, past the walls; the muzzle is inward of them (the left
+				// one is turned 90°), and acrossSpeed is a force, so the bubble flies across the board.
+				sc.spawnPoint = Make.Obj("SpawnPoint", g.transform, n == "leftSideCannon" ? 0 : -1.3f, n == "leftSideCannon" ? -1.3f : 0);
+				sc.acrossSpeed = 100f;
 				sc.downSpeed = 0.3f;
 				sc.explodeEffect = P["explodeEffect"];
 				sc.genType = P["blueBlock"];
@@ -625,6 +629,7 @@ public static class MainPrefabs
 		BuildBosses();
 		P["testPlane"] = Make.Prefab("testPlane", g =>
 		{
+			g.layer = TestPlaneLayer;
 			g.AddComponent<BoxCollider>().size = new Vector3(0.9f, 0.9f, 0.1f);
 			Fill(g.AddComponent<TestPlane>());
 		});

@@ -102,6 +102,7 @@ public static partial class Scenes
 		BuildMap(map, gc, ui, main.gameObject, uiCam.gameObject);
 		BuildLevelPanel(levelPanel, map, ui);
 		BuildCards(cards, unlock, ui);
+		TutorialPrefabs.Build(gc);
 		if (TestLevel > 0)
 		{
 			gc.testLevelSet = true;
@@ -109,7 +110,10 @@ public static partial class Scenes
 			RTLevelBuilder builder = Make.Add<RTLevelBuilder>("RTLevelBuilder");
 			builder.testPlanePrefab = P["testPlane"];
 			builder.level = TestLevel - 1;
+			builder.RTEditMode = true;
 			Singletons[typeof(RTLevelBuilder)] = builder;
+			// NGUI presses on the world's tap planes; taps elsewhere still fall through to the map and the level.
+			main.gameObject.AddComponent<UICamera>().eventReceiverMask = 1 << TestPlaneLayer;
 		}
 
 		// Presses that no collider takes go to the map and the level (UICamera.fallThrough).
@@ -323,7 +327,6 @@ public static partial class Scenes
 		TScale(previewButton, Vector3.zero, Vector3.one);
 		previewButton.SetActive(false);
 		gc.previewButton = previewButton;
-		gc.previewBase = Make.Obj("PreviewBase", ui);
 
 		// The continue offer and its buttons.
 		FailContinuePanel fail = Make.Add<FailContinuePanel>("FailContinuePanel", ui);
@@ -517,7 +520,13 @@ public static partial class Scenes
 		lp.friendLoader = fl;
 		LevelPanelBase lpb = Make.Add<LevelPanelBase>("LevelPanelBase", family.transform, 0, -120);
 		lpb.tween = TPos(lpb.gameObject, new Vector3(0, -300, 0), new Vector3(0, -120, 0));
+		// Shown after a level to a signed-in player: invites the Facebook friends.
 		lpb.addFriendsButton = Make.Button("AddFriends", lpb.transform, -120, 0);
+		Make.Text("AddFriendsLabel", lpb.addFriendsButton.transform, "Add friends");
+		InviteButton invite = lpb.addFriendsButton.AddComponent<InviteButton>();
+		HomeSet(invite, "inviteTitle", "Invite friends");
+		HomeSet(invite, "message", "Come and play Pop Pop Penguin with me!");
+		lpb.addFriendsButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(invite.invite));
 		lpb.homeButton = HomeButton("PanelHomeButton", lpb.transform, 120, 0).gameObject;
 		lpb.gameObject.SetActive(false);
 		lp.levelPanelBase = lpb;

@@ -14,15 +14,14 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		string file = null, scene = "Main";
+		int testLevel = 0;
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
-			else if (args[i] == "--test" && i + 1 < args.Length) Scenes.TestLevel = int.Parse(args[++i]);
+			else if (args[i] == "--test" && i + 1 < args.Length) testLevel = int.Parse(args[++i]);
 			else file = args[i];
 		}
-		Scenes.Register();
-		SceneManager.LoadScene(scene);
-		Engine.Step(1f / 60f);
+		Open(scene, testLevel);
 		Commands commands = new Commands(Console.Out);
 		TextReader input = file != null ? new StreamReader(file) : Console.In;
 		string line;
@@ -32,5 +31,14 @@ public static class Program
 			if (!commands.Run(line)) break;
 		}
 		return 0;
+	}
+
+	/// <summary>Registers the scenes and opens the first; a testLevel above 0 puts Main in test mode on that level.</summary>
+	public static void Open(string scene, int testLevel = 0)
+	{
+		Scenes.TestLevel = testLevel;
+		Scenes.Register();
+		SceneManager.LoadScene(scene);
+		Engine.Step(1f / 60f);
 	}
 }

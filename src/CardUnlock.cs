@@ -20,8 +20,8 @@ public class CardUnlock : MonoBehaviour {
 	
 	public void runUnlock(int level) {
 		announceLabel.gameObject.SetActive(true);
-		// Each unlock level shows its own card and effect, and any other level shows no card even
-		// though the label is already turned on.
+		// Each unlock level shows its own card (and effect, but for the heart), and any other level
+		// shows no card even though the label is already turned on.
 		if(level==GameData.fireUnlock) {
 			announceLabel.text = "FIRE CARD UNLOCKED!";
 			GameObject go = fireBurstUnlock;
@@ -46,6 +46,10 @@ public class CardUnlock : MonoBehaviour {
 			GameObject board = (GameObject)Instantiate(go);
 			
 			GameController.getGameController().loopedEffect = board;
+
+		}else if(level==GameData.heartUnlock) {
+			announceLabel.text = "HEART CARD UNLOCKED!";
+			StartCoroutine(addCard(cardManager.heartCard, CardType.HEART_CARD));
 
 		}else if(level==GameData.lightningUnlock){
 			announceLabel.text = "LIGHTNING CARD UNLOCKED!";

@@ -854,6 +854,11 @@ public class GameController : MonoBehaviour, InputLockable {
          touchOpen = true;
          ballCollector.gameObject.transform.localPosition -= new Vector3(0, .5f, 0f); ;
       }
+      // A card's unlock level, played for the first time, opens with its unlock ceremony;
+      // CONTINUE (clearPreviewer) ends it before the level's own preview.
+      if (currentLevelOpen == gameData.currentLevel && gameData.getCardUnlockType(currentLevelOpen) != CardType.NONE) {
+         yield return StartCoroutine(showPowerupUnlock());
+      }
       if (currentLevel.comicPreview != null) {
          uiTop.ResetToBeginning();
          shooterBar.SetActive(false);
@@ -940,7 +945,8 @@ public class GameController : MonoBehaviour, InputLockable {
 
    /// <summary>
    /// Closes whichever overlay is active: the card-unlock flow, or the interactive preview. After
-   /// that it starts play and, for boss levels, spawns the boss.
+   /// the preview it starts play and, for boss levels, spawns the boss; after the unlock the boss
+   /// comes from runBeginEvents or from the preview that follows.
    /// </summary>
    public void clearPreviewer() {
       if (doingUnlock) {
@@ -970,9 +976,9 @@ public class GameController : MonoBehaviour, InputLockable {
          touchOpen = true;
          canMove = true;
          gameStarted = true;
-      }
-      if (currentLevel.boss.Length != 0) {
-         createBoss();
+         if (currentLevel.boss.Length != 0) {
+            createBoss();
+         }
       }
       if (animsToClear != null) {
          for (int i = 0; i < animsToClear.Count; i++) {
@@ -1304,6 +1310,9 @@ public class GameController : MonoBehaviour, InputLockable {
    void Update() {
       pressedDown = Input.GetMouseButton(0) || Input.GetMouseButtonDown(0) || Input.touchCount > 0;
       if (testLevelSet && RTLevelBuilder.getBuilder() != null && RTLevelBuilder.getBuilder().selecting) {
+         // A tap on a plane paints; drop any aim its first frame started, so its release does not fire.
+         mouseSetDown = false;
+         previewBall.hideLine();
          return;
       }
       if (bubblesInView != null) {
@@ -4615,6 +4624,8 @@ public class GameController : MonoBehaviour, InputLockable {
    }
 
    public void raisePowerupBar() {
+      // A preview keeps the shooter bar, and so the power-ups on it, hidden until it clears.
+      shooterBar.SetActive(true);
       powerupBar.raisePowerups();
    }
 

@@ -757,6 +757,8 @@ public class GameData : MonoBehaviour
 		//Set save the lives
 		PlayerPrefs.SetInt("lives", LIFE_AMOUNT - 1);
 		PlayerPrefs.Save();
+		// The lives-full reminder: one life back per wait from lost_live.
+		doHeartsPush(new DateTime(Convert.ToInt64(PlayerPrefs.GetString("lost_live"))) + new TimeSpan(GetLifeWaitTime().Ticks * (MAX_LIVES - LIFE_AMOUNT + 1)));
 		
 		foreach (LifeUpdate lifeUpdate in lifeUpdateList)
 		{

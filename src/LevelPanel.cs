@@ -140,6 +140,8 @@ public class LevelPanel : Panel
 		}
 		mainModeImage.mainTexture = mainTextures [levelType];
 		modeText.mainTexture = nameTextures [levelType];
+		// The mode's name as the level announces it (GameController.runAnnounce).
+		levelMode.text = levCont.rocketLevel ? "ROCKETEER!" : levCont.fixedLevel ? "MOVE MODE!" : levCont.moveMode ? "NON-STOP!" : levCont.climbingMode ? "CLIMB!" : "BLOCK DROP!";
 
 		GameController.getGameController().platforms.statusPanel.gameObject.SetActive (true);
 
@@ -162,6 +164,7 @@ public class LevelPanel : Panel
 		grid.Reposition ();
 
         base.gameObject.SetActive (true);
+        StartCoroutine (levelPowerupPanel.init (levCont));
 
 
 

@@ -16,6 +16,8 @@ public class UICamera : MonoBehaviour
 
 	// Gets the events that no collider takes.
 	public static GameObject fallThrough;
+	// The layers whose colliders this camera sends events to.
+	public LayerMask eventReceiverMask = -1;
 	// The pointer; it keeps its last state between events, so it is never null.
 	public static MouseOrTouch currentTouch = new MouseOrTouch();
 	public static GameObject hoveredObject;
@@ -142,7 +144,7 @@ public class UICamera : MonoBehaviour
 			foreach (RaycastHit h in hits)
 			{
 				Collider col = h.collider;
-				if (col == null || !col.enabled || !col.gameObject.activeInHierarchy) continue;
+				if (col == null || !col.enabled || !col.gameObject.activeInHierarchy || (uc.eventReceiverMask & (1 << col.gameObject.layer)) == 0) continue;
 				int depth = RaycastDepth(col.gameObject);
 				bool closer = best == null || h.distance < bestDist - 1e-4f;
 				bool tieAbove = best != null && Mathf.Abs(h.distance - bestDist) <= 1e-4f && depth > bestDepth;

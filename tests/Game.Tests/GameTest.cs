@@ -23,7 +23,11 @@ public abstract class GameTest : IDisposable
 
 	// The game keeps its singletons and caches in static fields, which a new process would start
 	// with; each test puts them back to those first values.
+	// The outside services' stand-ins keep theirs the same way.
+	static readonly string[] services = { "Facebook.Unity", "PlayFab", "UnityEngine.Purchasing", "Notifications" };
+
 	static readonly List<KeyValuePair<FieldInfo, object>> firstStatics = typeof(GameData).Assembly.GetTypes()
+		.Concat(typeof(GoogleAnalyticsV3).Assembly.GetTypes().Where(t => t == typeof(GoogleAnalyticsV3) || services.Any(n => t.Namespace != null && t.Namespace.StartsWith(n))))
 		.Where(t => !t.ContainsGenericParameters)
 		.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 		.Where(f => !f.IsLiteral && !f.IsInitOnly)
@@ -49,10 +53,11 @@ public abstract class GameTest : IDisposable
 		Environment.SetEnvironmentVariable("GAME_FACEBOOK_FILE", null);
 		Engine.Reset();
 		RestoreStatics();
-		Facebook.Unity.FB.LogOut();
-		PlayFab.PlayFabClientAPI.ForgetAllCredentials();
-		UnityEngine.Purchasing.StandInStore.ApprovePurchases = false;
 		GoogleAnalyticsV3.Events.Clear();
+		UnityEngine.Random.InitState(1);
+		Notifications.LocalNotifications.scheduled.Clear();
+		Scenes.TestLevel = 0;
+		UnityEngine.Purchasing.StandInStore.Log.Clear();
 		PlayerPrefs.Reload();
 		Scenes.Register();
 		Player = new Commands(Screen);
