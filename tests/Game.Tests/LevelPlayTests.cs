@@ -7,7 +7,12 @@ public class LevelPlayTests : GameTest
 {
 	static GameController Game => GameController.getGameController();
 	readonly System.Text.StringBuilder trace = new System.Text.StringBuilder();
-	void Note() { trace.AppendLine(TextOf("LevelLabel") + " | " + TextOf("Points") + " | " + TextOf("BubbleCount") + " | " + TextOf("CannonCount") + " | " + TextOf("PenguinsRescued") + " | " + TextOf("FailText") + " | t=" + Time.time); }
+
+	/// <summary>The HUD after a shot, for the message of a long play that fails.</summary>
+	void Note()
+	{
+		trace.AppendLine(string.Join(" | ", new[] { "LevelLabel", "Points", "BubbleCount", "CannonCount", "PenguinsRescued", "FailText" }.Select(TextOf)) + " | t=" + Time.time);
+	}
 
 	/// <summary>
 	/// Earlier levels saved as played and the map's tutorials seen; taps the level's platform, then
@@ -26,14 +31,9 @@ public class LevelPlayTests : GameTest
 		Assert.True(Player.Press("PlayButton"));
 	}
 
-	static Vector3 ScreenOf(Vector3 world)
-	{
-		return Camera.main.WorldToScreenPoint(world);
-	}
-
 	void Aim(Vector3 world)
 	{
-		Vector3 s = ScreenOf(world);
+		Vector3 s = Camera.main.WorldToScreenPoint(world);
 		Player.Touch(s.x, s.y);
 		Player.Move(s.x, s.y);
 	}
@@ -43,6 +43,12 @@ public class LevelPlayTests : GameTest
 		Aim(world);
 		Player.Release();
 		Player.Wait(0.1f);
+	}
+
+	void ShootAt(GameObject target)
+	{
+		Assert.True(target != null, "a piece to aim at");
+		Shoot(target.transform.position);
 	}
 
 	/// <summary>Waits until the launcher takes aim again (at most 30 s of game time), or the level is over.</summary>
@@ -64,27 +70,63 @@ public class LevelPlayTests : GameTest
 	static GameObject Target()
 	{
 		GameObject penguin = Engine.Objects.Where(g => g.activeInHierarchy && g.GetComponent<FatPenguin>() != null
-				&& g.transform.position.y > -3 && Camera.main.WorldToViewportPoint(g.transform.position).y < 1)
+				&& g.transform.position.y > -3 && InView(g))
 			.OrderBy(g => g.transform.position.y).FirstOrDefault();
 		return penguin ?? Lowest();
 	}
 
 	static Dictionary<GameObject, int> Counts()
 	{
-		return Engine.Objects.Where(g => g.activeInHierarchy && g.name == "Count" && g.transform.parent.GetComponent<Box>() != null && int.TryParse(Commands.TextOf(g), out _)
-				&& Camera.main.WorldToViewportPoint(g.transform.position).y < 1)
+		return Engine.Objects.Where(g => g.activeInHierarchy && g.name == "Count" && g.transform.parent.GetComponent<Box>() != null
+				&& int.TryParse(Commands.TextOf(g), out _) && InView(g))
 			.ToDictionary(g => g, g => int.Parse(Commands.TextOf(g)));
 	}
 
 	static List<GameObject> PiecesOnScreen()
 	{
-		return Engine.Objects.Where(g => g.activeInHierarchy && g.GetComponent<Box>() != null && Camera.main.WorldToViewportPoint(g.transform.position).y < 1).ToList();
+		return Engine.Objects.Where(g => g.activeInHierarchy && g.GetComponent<Box>() != null && InView(g)).ToList();
 	}
 
 	static string TextOf(string name)
 	{
 		GameObject g = GameObject.Find(name);
 		return g != null ? Commands.TextOf(g) : null;
+	}
+
+	static List<GameObject> OnScreen(string name)
+	{
+		return Engine.Objects.Where(g => g.activeInHierarchy && g.name == name && InView(g)).ToList();
+	}
+
+	static bool InView(GameObject g)
+	{
+		Vector3 v = Camera.main.WorldToViewportPoint(g.transform.position);
+		return v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1;
+	}
+
+	static string CountOn(GameObject g)
+	{
+		Transform count = g.transform.Find("Count");
+		return count != null ? Commands.TextOf(count.gameObject) : null;
+	}
+
+	void Shots(int n, System.Func<GameObject> target)
+	{
+		for (int shot = 0; shot < n && WaitForAim(); shot++)
+		{
+			GameObject t = target();
+			Shoot(t != null ? t.transform.position : new Vector3(0, 2, 9));
+			Player.Wait(1);
+		}
+	}
+
+	/// <summary>The pieces on the board at one row's height, left to right: name, and count if it shows one.</summary>
+	static string BoardRow(float y)
+	{
+		return string.Join(" ", GameObject.Find("Board").GetComponentsInChildren<Transform>()
+			.Where(t => t.parent != null && t.parent.name == "Board" && Mathf.Abs(t.position.y - y) < 0.1f && t.GetComponent<SpriteRenderer>() != null)
+			.OrderBy(t => t.position.x)
+			.Select(t => t.name.Replace("(Clone)", "") + (CountOn(t.gameObject) != null ? "@" + CountOn(t.gameObject) : "")));
 	}
 
 	[Fact]
@@ -107,14 +149,19 @@ public class LevelPlayTests : GameTest
 		Assert.Contains(Engine.Objects, g => g.name == "blueBird(Clone)" && g.transform.position.y > -3.5f);
 		Assert.Equal("MOVES: 20", TextOf("LevelLabel"));
 		Assert.True(WaitForAim());
-		// Its bounces made the hype text; the block it hit popped and scored.
+		// Its bounces made the hype text; the block it hit popped and scored; the board dropped a
+		// row and a new row came in at the top.
 		Assert.Equal("GREAT!", TextOf("HypeText"));
+		Assert.Equal("1/18", TextOf("BubbleCount"));
+		Assert.Equal("100", TextOf("Points"));
+		Assert.True(Lowest().transform.position.y < firstY - 0.7f);
+		Assert.Contains(Counts().Keys, c => Mathf.Abs(c.transform.position.y - firstY) < 0.1f);
 		bool lowered = false, cannons = false, starLit = false;
 		for (int shot = 0; shot < 40 && GameObject.Find("ResultTitle") == null; shot++)
 		{
 			if (!WaitForAim()) break;
 			Dictionary<GameObject, int> before = Counts();
-			Shoot(Lowest().transform.position);
+			ShootAt(Lowest());
 			Note();
 			for (int i = 0; i < 16 && !Game.touchOpen; i++)
 			{
@@ -130,27 +177,6 @@ public class LevelPlayTests : GameTest
 		Player.Wait(6);
 		Assert.True("LEVEL 4\nCOMPLETE!" == TextOf("ResultTitle"), trace.ToString() + Look());
 		Assert.Equal("7/7", TextOf("CannonCount"));
-	}
-
-	static List<GameObject> OnScreen(string name)
-	{
-		return Engine.Objects.Where(g => g.activeInHierarchy && g.name == name && Camera.main.WorldToViewportPoint(g.transform.position).y < 1).ToList();
-	}
-
-	static string CountOn(GameObject g)
-	{
-		Transform count = g.transform.Find("Count");
-		return count != null ? Commands.TextOf(count.gameObject) : null;
-	}
-
-	void Shots(int n, System.Func<GameObject> target)
-	{
-		for (int shot = 0; shot < n && WaitForAim(); shot++)
-		{
-			GameObject t = target();
-			Shoot(t != null ? t.transform.position : new Vector3(0, 2, 9));
-			Player.Wait(1);
-		}
 	}
 
 	[Theory]
@@ -185,13 +211,13 @@ public class LevelPlayTests : GameTest
 			}
 			case "non-stop with side cannons":
 			{
-				// No moves: the side cannons fire blocks in without any shot, and shots pop them.
+				// No moves: the side cannons at the edges fire blocks across the board without any shot,
+				// and shots pop them.
 				Assert.Null(TextOf("LevelLabel"));
-				Assert.Equal(2, OnScreen("leftSideCannon(Clone)").Count);
-				Assert.Equal(2, OnScreen("rightSideCannon(Clone)").Count);
+				Assert.Equal(4, Engine.Objects.Count(g => g.name.EndsWith("SideCannon(Clone)")));
 				Assert.Equal("0/20", TextOf("BubbleCount"));
 				Player.Wait(4);
-				Assert.NotEmpty(OnScreen("blueBlock(Clone)"));
+				Assert.Contains(OnScreen("blueBlock(Clone)"), b => Mathf.Abs(b.transform.position.x) < 2f);
 				Shots(3, Lowest);
 				Player.Wait(2);
 				Assert.NotEqual("0/20", TextOf("BubbleCount"));
@@ -216,8 +242,7 @@ public class LevelPlayTests : GameTest
 				// seal's circle shields it and the shots go on its cannon arms.
 				Player.Wait(1.5f);
 				GameObject boss = OnScreen(mode == "cloud boss" ? "cloudBoss(Clone)" : "sealBoss(Clone)").Single();
-				string start = CountOn(boss);
-				Assert.Equal(mode == "cloud boss" ? "70" : "55", start);
+				Assert.Equal(mode == "cloud boss" ? "70" : "55", CountOn(boss));
 				List<GameObject> arms = OnScreen("CannonArm");
 				Shots(3, Lowest);
 				if (mode == "cloud boss")
@@ -262,24 +287,19 @@ public class LevelPlayTests : GameTest
 			}
 			case "auto cannon":
 			{
-				// The cannon sweeps by itself and aims the shot, wherever the player taps; the birds
-				// come back to it instead of moving the launcher to where they land.
+				// The cannon sweeps by itself and aims the shot wherever the player taps.
 				Transform cannon = OnScreen("autoCannon(Clone)").Single().transform;
 				Quaternion turn = cannon.rotation;
 				Player.Wait(0.5f);
 				Assert.NotEqual(turn, cannon.rotation);
 				Shots(2, () => null);
 				Assert.NotEqual("0/18", TextOf("BubbleCount"));
+				// Back at the cannon, not where they landed.
 				Assert.True(WaitForAim());
 				Assert.All(OnScreen("blueBird(Clone)"), b => Assert.Equal(cannon.position.x, b.transform.position.x, 1));
 				break;
 			}
 		}
-	}
-
-	static string CountOf(string button)
-	{
-		return Commands.TextOf(GameObject.Find(button).transform.Find("Count").gameObject);
 	}
 
 	[Fact]
@@ -289,8 +309,8 @@ public class LevelPlayTests : GameTest
 		PlayerPrefs.SetInt("LightningPowerupCount", 1);
 		StartFromMap(73);
 		Assert.True(WaitForAim());
-		Assert.Equal("1", CountOf("FirePowerup"));
-		Assert.Equal("1", CountOf("LightningPowerup"));
+		Assert.Equal("1", CountOn(GameObject.Find("FirePowerup")));
+		Assert.Equal("1", CountOn(GameObject.Find("LightningPowerup")));
 
 		// A press arms the penguin at the launcher; its shot blasts the blocks around the one it hits.
 		foreach (string power in new[] { "Fire", "Lightning" })
@@ -301,14 +321,14 @@ public class LevelPlayTests : GameTest
 			Player.Wait(0.5f);
 			string penguin = power == "Fire" ? "firePenguin(Clone)" : "electricPenguin(Clone)";
 			Assert.Single(OnScreen(penguin));
-			Shoot(Lowest().transform.position);
+			ShootAt(Lowest());
 			Player.Wait(1);
 			Assert.Empty(OnScreen(penguin));
 			Assert.NotEmpty(OnScreen("parachutePenguin(Clone)"));
 			Assert.True(int.Parse(TextOf("Points")) >= points + 4000);
 			Assert.True(PiecesOnScreen().Count < blocks - 2);
 			// Spent: the count is 0 (and saved), and the button offers to buy one.
-			Assert.Equal("0", CountOf(power + "Powerup"));
+			Assert.Equal("0", CountOn(GameObject.Find(power + "Powerup")));
 			Assert.Equal(0, PlayerPrefs.GetInt(power + "PowerupCount"));
 			Assert.NotNull(GameObject.Find("Buy" + power + "Powerup"));
 			Assert.True(WaitForAim());
@@ -318,6 +338,7 @@ public class LevelPlayTests : GameTest
 		UITexture ring = GameObject.Find("CircleCharge").GetComponent<UITexture>();
 		Assert.Equal(0f, ring.fillAmount);
 		bool charged = false;
+		float filled = 0;
 		for (int shot = 0; shot < 12 && !charged && WaitForAim(); shot++)
 		{
 			float x = OnScreen("blueBird(Clone)").OrderBy(b => b.transform.position.y).First().transform.position.x;
@@ -325,19 +346,15 @@ public class LevelPlayTests : GameTest
 			for (int i = 0; i < 16 && !Game.touchOpen && !charged; i++)
 			{
 				Player.Wait(0.25f);
+				filled = Mathf.Max(filled, ring.fillAmount);
 				charged = GameObject.Find("PowerChargeText") != null;
 			}
 			Note();
 		}
-		Assert.True(charged, trace + " ring " + ring.fillAmount + Look());
-	}
-
-	/// <summary>What stands in one row of the board, left to right: each piece's name and its count.</summary>
-	static string Row(float y)
-	{
-		return string.Join(" ", Engine.Objects.Where(g => g.activeInHierarchy && g.GetComponent<Box>() != null && Mathf.Abs(g.transform.position.y - y) < 0.1f)
-			.OrderBy(g => g.transform.position.x)
-			.Select(g => g.name.Replace("(Clone)", "") + (g.transform.Find("Count") != null ? "@" + Commands.TextOf(g.transform.Find("Count").gameObject) : "")));
+		// Five charges fill the ring (0.17 each) and charge the birds.
+		Assert.True(charged, trace.ToString());
+		Assert.True(filled > 0.5f);
+		Assert.Equal("CHARGED!", TextOf("PowerChargeText"));
 	}
 
 	[Fact]
@@ -346,16 +363,16 @@ public class LevelPlayTests : GameTest
 		StartFromMap(3);
 		Assert.True(WaitForAim());
 		// The two lowest rows of level 3's layout, its bottom row held empty.
-		Assert.Equal("blueBlock@1 blueBlock@1 blueBlock@1 yellowStuckPenguin blueBlock@1 blueBlock@1 blueBlock@1", Row(-1.79f));
-		Assert.Equal("blueBlock@1 blueBlock@1 grapeBomb@1 blueBlock@1 grapeBomb@1 blueBlock@1 blueBlock@1", Row(-0.97f));
+		Assert.Equal("blueBlock@1 blueBlock@1 blueBlock@1 yellowStuckPenguin blueBlock@1 blueBlock@1 blueBlock@1", BoardRow(-1.79f));
+		Assert.Equal("blueBlock@1 blueBlock@1 grapeBomb@1 blueBlock@1 grapeBomb@1 blueBlock@1 blueBlock@1", BoardRow(-0.97f));
 		Assert.Equal("0/5", TextOf("PenguinsRescued"));
 		Assert.Equal("MOVES: 12", TextOf("LevelLabel"));
 		List<GameObject> start = PiecesOnScreen();
 
 		for (int shot = 0; shot < 12 && GameObject.Find("BuyContinue") == null; shot++)
 		{
-			Assert.True(WaitForAim(), trace.ToString() + Look());
-			Shoot(Lowest().transform.position);
+			Assert.True(WaitForAim());
+			ShootAt(Lowest());
 			Note();
 			Player.Wait(1);
 		}
@@ -363,7 +380,7 @@ public class LevelPlayTests : GameTest
 		// Cleared rows scrolled the board down: rows from above the screen came into view.
 		Assert.Contains(PiecesOnScreen(), g => !start.Contains(g));
 		Assert.Equal("4/5", TextOf("PenguinsRescued"));
-		Assert.True("Out of moves!" == TextOf("FailText"), trace.ToString() + Look());
+		Assert.Equal("Out of moves!", TextOf("FailText"));
 		Assert.Equal("3 extra moves", TextOf("Info"));
 		Assert.Equal("9", TextOf("RetryCost"));
 
@@ -372,22 +389,13 @@ public class LevelPlayTests : GameTest
 		Assert.Equal("MOVES: 3", TextOf("LevelLabel"));
 		for (int shot = 0; shot < 3 && WaitForAim() && Target() != null; shot++)
 		{
-			Shoot(Target().transform.position);
+			ShootAt(Target());
 			Note();
 			Player.Wait(1);
 		}
 		Player.Wait(6);
-		Assert.True("5/5" == TextOf("PenguinsRescued"), Look());
+		Assert.Equal("5/5", TextOf("PenguinsRescued"));
 		Assert.Equal("LEVEL 3\nCOMPLETE!", TextOf("ResultTitle"));
-	}
-
-	/// <summary>The pieces on the board at one row's height, left to right: name, and count if it shows one.</summary>
-	static string BoardRow(float y)
-	{
-		return string.Join(" ", GameObject.Find("Board").GetComponentsInChildren<Transform>()
-			.Where(t => t.parent != null && t.parent.name == "Board" && Mathf.Abs(t.position.y - y) < 0.1f && t.GetComponent<SpriteRenderer>() != null)
-			.OrderBy(t => t.position.x)
-			.Select(t => t.name.Replace("(Clone)", "") + (CountOn(t.gameObject) != null ? "@" + CountOn(t.gameObject) : "")));
 	}
 
 	[Fact]
@@ -448,7 +456,7 @@ public class LevelPlayTests : GameTest
 		// Level 3 (12 moves), one shot, then back to the map as its panels do.
 		Game.startLevel(3);
 		Assert.True(WaitForAim());
-		Shoot(Lowest().transform.position);
+		ShootAt(Lowest());
 		Assert.True(WaitForAim());
 		Assert.Equal("MOVES: 11", TextOf("LevelLabel"));
 		Game.nextLevel();
