@@ -25,12 +25,6 @@ public class CardTests : GameTest
 		Player.Wait(wait);
 	}
 
-	static string Text(string name)
-	{
-		GameObject g = GameObject.Find(name);
-		return g != null ? Commands.TextOf(g) : null;
-	}
-
 	/// <summary>The label on the named button.</summary>
 	static string Label(string button)
 	{

@@ -77,6 +77,19 @@ public abstract class GameTest : IDisposable
 		return Screen.ToString();
 	}
 
+	/// <summary>The text the named active object shows, or null.</summary>
+	protected static string Text(string name)
+	{
+		GameObject g = GameObject.Find(name);
+		return g != null ? Commands.TextOf(g) : null;
+	}
+
+	/// <summary>Moves a time the game saved (DateTime ticks) into the past, as the clock passing would.</summary>
+	protected static void Age(string key, TimeSpan by)
+	{
+		PlayerPrefs.SetString(key, (long.Parse(PlayerPrefs.GetString(key)) - by.Ticks).ToString());
+	}
+
 	public void Dispose()
 	{
 		Engine.Reset();

@@ -28,11 +28,6 @@ public class HouseTests : GameTest
 	}
 
 	/// <summary>Moves a saved time (ticks of the clock) into the past, as if that long had gone by.</summary>
-	static void Age(string key, TimeSpan by)
-	{
-		PlayerPrefs.SetString(key, (Convert.ToInt64(PlayerPrefs.GetString(key)) - by.Ticks).ToString());
-	}
-
 	void OpenHome()
 	{
 		Load("HomeBuilder");
@@ -46,12 +41,6 @@ public class HouseTests : GameTest
 		foreach (Transform t in GameObject.Find(spot).GetComponentsInChildren<Transform>())
 			if (Commands.TextOf(t.gameObject) != null) return Commands.TextOf(t.gameObject);
 		return null;
-	}
-
-	static string Text(string name)
-	{
-		GameObject g = GameObject.Find(name);
-		return g != null ? Commands.TextOf(g) : null;
 	}
 
 	[Fact]

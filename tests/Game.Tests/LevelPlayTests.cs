@@ -11,7 +11,7 @@ public class LevelPlayTests : GameTest
 	/// <summary>The HUD after a shot, for the message of a long play that fails.</summary>
 	void Note()
 	{
-		trace.AppendLine(string.Join(" | ", new[] { "LevelLabel", "Points", "BubbleCount", "CannonCount", "PenguinsRescued", "FailText" }.Select(TextOf)) + " | t=" + Time.time);
+		trace.AppendLine(string.Join(" | ", new[] { "LevelLabel", "Points", "BubbleCount", "CannonCount", "PenguinsRescued", "FailText" }.Select(Text)) + " | t=" + Time.time);
 	}
 
 	/// <summary>
@@ -87,12 +87,6 @@ public class LevelPlayTests : GameTest
 		return Engine.Objects.Where(g => g.activeInHierarchy && g.GetComponent<Box>() != null && InView(g)).ToList();
 	}
 
-	static string TextOf(string name)
-	{
-		GameObject g = GameObject.Find(name);
-		return g != null ? Commands.TextOf(g) : null;
-	}
-
 	static List<GameObject> OnScreen(string name)
 	{
 		return Engine.Objects.Where(g => g.activeInHierarchy && g.name == name && InView(g)).ToList();
@@ -134,9 +128,9 @@ public class LevelPlayTests : GameTest
 	{
 		StartFromMap(4, 4);
 		Player.Wait(5);
-		Assert.Equal("MOVES: 21", TextOf("LevelLabel"));
-		Assert.Equal("0/18", TextOf("BubbleCount"));
-		Assert.Equal("0", TextOf("Points"));
+		Assert.Equal("MOVES: 21", Text("LevelLabel"));
+		Assert.Equal("0/18", Text("BubbleCount"));
+		Assert.Equal("0", Text("Points"));
 
 		// Aiming shows the dotted line; a flat bank shot off the walls fires the bird up from the launcher.
 		GameObject first = Counts().Keys.First().transform.parent.gameObject;
@@ -147,13 +141,13 @@ public class LevelPlayTests : GameTest
 		Player.Release();
 		Player.Wait(0.3f);
 		Assert.Contains(Engine.Objects, g => g.name == "blueBird(Clone)" && g.transform.position.y > -3.5f);
-		Assert.Equal("MOVES: 20", TextOf("LevelLabel"));
+		Assert.Equal("MOVES: 20", Text("LevelLabel"));
 		Assert.True(WaitForAim());
 		// Its bounces made the hype text; the block it hit popped and scored; the board dropped a
 		// row and a new row came in at the top.
-		Assert.Equal("GREAT!", TextOf("HypeText"));
-		Assert.Equal("1/18", TextOf("BubbleCount"));
-		Assert.Equal("100", TextOf("Points"));
+		Assert.Equal("GREAT!", Text("HypeText"));
+		Assert.Equal("1/18", Text("BubbleCount"));
+		Assert.Equal("100", Text("Points"));
 		Assert.True(Lowest().transform.position.y < firstY - 0.7f);
 		Assert.Contains(Counts().Keys, c => Mathf.Abs(c.transform.position.y - firstY) < 0.1f);
 		bool lowered = false, cannons = false, starLit = false;
@@ -168,15 +162,15 @@ public class LevelPlayTests : GameTest
 				Player.Wait(0.25f);
 				lowered |= before.Any(kv => kv.Key != null && kv.Key.activeInHierarchy && int.TryParse(Commands.TextOf(kv.Key), out int now) && now < kv.Value);
 			}
-			cannons |= TextOf("CannonCount") != null && Look("cannonPiece").Length > 0;
+			cannons |= Text("CannonCount") != null && Look("cannonPiece").Length > 0;
 			starLit |= GameObject.Find("Star1").GetComponent<UITexture>().mainTexture.name == "fullStar";
 		}
 		Assert.True(lowered, "a hit lowered a block's count without popping it");
 		Assert.True(starLit, "the score lit the first star");
 		Assert.True(cannons, "every block popped brought the cannon platforms");
 		Player.Wait(6);
-		Assert.True("LEVEL 4\nCOMPLETE!" == TextOf("ResultTitle"), trace.ToString() + Look());
-		Assert.Equal("7/7", TextOf("CannonCount"));
+		Assert.True("LEVEL 4\nCOMPLETE!" == Text("ResultTitle"), trace.ToString() + Look());
+		Assert.Equal("7/7", Text("CannonCount"));
 	}
 
 	[Theory]
@@ -213,14 +207,14 @@ public class LevelPlayTests : GameTest
 			{
 				// No moves: the side cannons at the edges fire blocks across the board without any shot,
 				// and shots pop them.
-				Assert.Null(TextOf("LevelLabel"));
+				Assert.Null(Text("LevelLabel"));
 				Assert.Equal(4, Engine.Objects.Count(g => g.name.EndsWith("SideCannon(Clone)")));
-				Assert.Equal("0/20", TextOf("BubbleCount"));
+				Assert.Equal("0/20", Text("BubbleCount"));
 				Player.Wait(4);
 				Assert.Contains(OnScreen("blueBlock(Clone)"), b => Mathf.Abs(b.transform.position.x) < 2f);
 				Shots(3, Lowest);
 				Player.Wait(2);
-				Assert.NotEqual("0/20", TextOf("BubbleCount"));
+				Assert.NotEqual("0/20", Text("BubbleCount"));
 				break;
 			}
 			case "climbing":
@@ -260,7 +254,7 @@ public class LevelPlayTests : GameTest
 				// Ice covers the board and hides a penguin; pops under the ice break it.
 				int ice = OnScreen("breakableIce(Clone)").Count;
 				Assert.Single(OnScreen("yelloPeng(Clone)"));
-				Assert.Equal("0/2", TextOf("PenguinsRescued"));
+				Assert.Equal("0/2", Text("PenguinsRescued"));
 				Shots(3, Lowest);
 				Assert.True(OnScreen("breakableIce(Clone)").Count < ice);
 				break;
@@ -281,7 +275,7 @@ public class LevelPlayTests : GameTest
 				Assert.Single(OnScreen("orangePenguin(Clone)"));
 				Assert.Empty(OnScreen("blueBird(Clone)"));
 				Shots(2, Lowest);
-				Assert.NotEqual("0/18", TextOf("BubbleCount"));
+				Assert.NotEqual("0/18", Text("BubbleCount"));
 				Assert.Empty(OnScreen("blueBird(Clone)"));
 				break;
 			}
@@ -293,7 +287,7 @@ public class LevelPlayTests : GameTest
 				Player.Wait(0.5f);
 				Assert.NotEqual(turn, cannon.rotation);
 				Shots(2, () => null);
-				Assert.NotEqual("0/18", TextOf("BubbleCount"));
+				Assert.NotEqual("0/18", Text("BubbleCount"));
 				// Back at the cannon, not where they landed.
 				Assert.True(WaitForAim());
 				Assert.All(OnScreen("blueBird(Clone)"), b => Assert.Equal(cannon.position.x, b.transform.position.x, 1));
@@ -315,7 +309,7 @@ public class LevelPlayTests : GameTest
 		// A press arms the penguin at the launcher; its shot blasts the blocks around the one it hits.
 		foreach (string power in new[] { "Fire", "Lightning" })
 		{
-			int points = int.Parse(TextOf("Points"));
+			int points = int.Parse(Text("Points"));
 			int blocks = PiecesOnScreen().Count;
 			Player.Press(power + "Powerup");
 			Player.Wait(0.5f);
@@ -325,7 +319,7 @@ public class LevelPlayTests : GameTest
 			Player.Wait(1);
 			Assert.Empty(OnScreen(penguin));
 			Assert.NotEmpty(OnScreen("parachutePenguin(Clone)"));
-			Assert.True(int.Parse(TextOf("Points")) >= points + 4000);
+			Assert.True(int.Parse(Text("Points")) >= points + 4000);
 			Assert.True(PiecesOnScreen().Count < blocks - 2);
 			// Spent: the count is 0 (and saved), and the button offers to buy one.
 			Assert.Equal("0", CountOn(GameObject.Find(power + "Powerup")));
@@ -354,7 +348,7 @@ public class LevelPlayTests : GameTest
 		// Five charges fill the ring (0.17 each) and charge the birds.
 		Assert.True(charged, trace.ToString());
 		Assert.True(filled > 0.5f);
-		Assert.Equal("CHARGED!", TextOf("PowerChargeText"));
+		Assert.Equal("CHARGED!", Text("PowerChargeText"));
 	}
 
 	[Fact]
@@ -365,8 +359,8 @@ public class LevelPlayTests : GameTest
 		// The two lowest rows of level 3's layout, its bottom row held empty.
 		Assert.Equal("blueBlock@1 blueBlock@1 blueBlock@1 yellowStuckPenguin blueBlock@1 blueBlock@1 blueBlock@1", BoardRow(-1.79f));
 		Assert.Equal("blueBlock@1 blueBlock@1 grapeBomb@1 blueBlock@1 grapeBomb@1 blueBlock@1 blueBlock@1", BoardRow(-0.97f));
-		Assert.Equal("0/5", TextOf("PenguinsRescued"));
-		Assert.Equal("MOVES: 12", TextOf("LevelLabel"));
+		Assert.Equal("0/5", Text("PenguinsRescued"));
+		Assert.Equal("MOVES: 12", Text("LevelLabel"));
 		List<GameObject> start = PiecesOnScreen();
 
 		for (int shot = 0; shot < 12 && GameObject.Find("BuyContinue") == null; shot++)
@@ -379,14 +373,14 @@ public class LevelPlayTests : GameTest
 		Player.Wait(2);
 		// Cleared rows scrolled the board down: rows from above the screen came into view.
 		Assert.Contains(PiecesOnScreen(), g => !start.Contains(g));
-		Assert.Equal("4/5", TextOf("PenguinsRescued"));
-		Assert.Equal("Out of moves!", TextOf("FailText"));
-		Assert.Equal("3 extra moves", TextOf("Info"));
-		Assert.Equal("9", TextOf("RetryCost"));
+		Assert.Equal("4/5", Text("PenguinsRescued"));
+		Assert.Equal("Out of moves!", Text("FailText"));
+		Assert.Equal("3 extra moves", Text("Info"));
+		Assert.Equal("9", Text("RetryCost"));
 
 		Player.Press("BuyContinue");
 		Player.Wait(3);
-		Assert.Equal("MOVES: 3", TextOf("LevelLabel"));
+		Assert.Equal("MOVES: 3", Text("LevelLabel"));
 		for (int shot = 0; shot < 3 && WaitForAim() && Target() != null; shot++)
 		{
 			ShootAt(Target());
@@ -394,8 +388,8 @@ public class LevelPlayTests : GameTest
 			Player.Wait(1);
 		}
 		Player.Wait(6);
-		Assert.Equal("5/5", TextOf("PenguinsRescued"));
-		Assert.Equal("LEVEL 3\nCOMPLETE!", TextOf("ResultTitle"));
+		Assert.Equal("5/5", Text("PenguinsRescued"));
+		Assert.Equal("LEVEL 3\nCOMPLETE!", Text("ResultTitle"));
 	}
 
 	[Fact]
@@ -428,15 +422,15 @@ public class LevelPlayTests : GameTest
 		Assert.Equal("2", CountOn(a.gameObject));
 		a.registerHit(1);
 		Assert.Equal("1", CountOn(a.gameObject));
-		Assert.Equal("0", TextOf("Points"));
+		Assert.Equal("0", Text("Points"));
 		a.registerHit(1);
-		Assert.Equal("100", TextOf("Points"));
+		Assert.Equal("100", Text("Points"));
 		// A blow stronger than the count pops the block as well; the next pop of the run scores 5 more.
 		b.registerHit(5);
-		Assert.Equal("205", TextOf("Points"));
+		Assert.Equal("205", Text("Points"));
 		b.registerHit(1);
 		Player.Wait(0.1f);
-		Assert.Equal("205", TextOf("Points"));
+		Assert.Equal("205", Text("Points"));
 		Assert.True(a == null && b == null);
 		// A brick (an inert block) takes no damage.
 		BoxControl brick = Object.Instantiate(Game.brickBlock).GetComponent<BoxControl>();
@@ -458,7 +452,7 @@ public class LevelPlayTests : GameTest
 		Assert.True(WaitForAim());
 		ShootAt(Lowest());
 		Assert.True(WaitForAim());
-		Assert.Equal("MOVES: 11", TextOf("LevelLabel"));
+		Assert.Equal("MOVES: 11", Text("LevelLabel"));
 		Game.nextLevel();
 		Player.Wait(3);
 
@@ -470,7 +464,7 @@ public class LevelPlayTests : GameTest
 		Game.showFireWorks();
 		Player.Wait(6);
 		Assert.Empty(OnScreen("fireworkBubble(Clone)"));
-		Assert.Equal("0", TextOf("ResultScore"));
+		Assert.Equal("0", Text("ResultScore"));
 	}
 
 	[Fact]
@@ -478,7 +472,7 @@ public class LevelPlayTests : GameTest
 	{
 		StartFromMap(4, 4);
 		Player.Wait(5);
-		Assert.Equal("0/18", TextOf("BubbleCount"));
+		Assert.Equal("0/18", Text("BubbleCount"));
 		int blocks = Counts().Count;
 		Assert.True(blocks > 0);
 		// Its flames fly to every block on the board; the next row comes once the board is empty.
@@ -486,7 +480,7 @@ public class LevelPlayTests : GameTest
 		dragon.GetComponent<BoxControl>().registerHit(1);
 		Player.Wait(2.5f);
 		Assert.Empty(Counts());
-		Assert.Equal(blocks + 1 + "/18", TextOf("BubbleCount"));
+		Assert.Equal(blocks + 1 + "/18", Text("BubbleCount"));
 	}
 
 	[Fact]

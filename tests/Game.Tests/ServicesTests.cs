@@ -24,12 +24,6 @@ public class ServicesTests : GameTest, IDisposable
 		Dispose();
 	}
 
-	static string Text(string name)
-	{
-		GameObject g = GameObject.Find(name);
-		return g != null ? Commands.TextOf(g) : null;
-	}
-
 	static bool Shown(string name)
 	{
 		return GameObject.Find(name) != null;
@@ -277,11 +271,6 @@ public class ServicesTests : GameTest, IDisposable
 	}
 
 	/// <summary>Moves a saved time (ticks of the clock) into the past, as if that long had gone by.</summary>
-	static void Age(string key, TimeSpan by)
-	{
-		PlayerPrefs.SetString(key, (long.Parse(PlayerPrefs.GetString(key)) - by.Ticks).ToString());
-	}
-
 	void Build(string spot)
 	{
 		Player.Press(spot);
