@@ -106,7 +106,7 @@ public static class Levels
 			for (int i = 0; i < a.Length; i++) a.SetValue(Value(e, v[i], where + "[" + i + "]"), i);
 			return a;
 		}
-		if (v.ValueKind == JsonValueKind.Object && t.IsClass && (t.Attributes & TypeAttributes.Serializable) != 0)
+		if (v.ValueKind == JsonValueKind.Object && t.IsClass && t.IsDefined(typeof(SerializableAttribute), false))
 		{
 			object o = Activator.CreateInstance(t);
 			Apply(o, v, where);
