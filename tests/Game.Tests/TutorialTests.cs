@@ -22,13 +22,6 @@ public class TutorialTests : GameTest
 		Assert.True(Player.Press("PlayButton"));
 	}
 
-	/// <summary>The text the named object shows, or null when none is on screen.</summary>
-	static string Text(string name)
-	{
-		GameObject g = GameObject.Find(name);
-		return g != null ? Commands.TextOf(g) : null;
-	}
-
 	bool OnScreen(string name)
 	{
 		return Look(name).Split('\n').Any(l => l.StartsWith(name + " ("));
