@@ -22,19 +22,8 @@ public class BubbleHomingEffector : MonoBehaviour {
 		if (delay > 0f) {
 			yield return new WaitForSeconds(delay);
 		}
-		Vector3 from = transform.position;
-		Vector3 to = from;
-		float t = 0f;
-		while (t < 1f) {
-			// The bubble's cell moves with the board, so the target is read every frame.
-			if (bubble != null) {
-				to = new Vector3(bubble.transform.position.x, bubble.transform.position.y, from.z);
-			}
-			t += Time.deltaTime / duration;
-			transform.position = Vector3.Lerp(from, to, t);
-			yield return null;
-		}
-		transform.position = to;
+		// The bubble's cell moves with the board, so the flight follows it.
+		yield return StartCoroutine(HomingSimple.fly(transform, bubble, duration));
 		if (bubble != null) {
 			if (effect != PooledAsset.NONE) {
 				GameObject fx = AssetPool.getPool().getAsset(effect);

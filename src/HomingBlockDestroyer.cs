@@ -22,23 +22,12 @@ public class HomingBlockDestroyer : MonoBehaviour {
 		if (delay > 0f) {
 			yield return new WaitForSeconds(delay);
 		}
-		Vector3 from = transform.position;
-		Vector3 to = from;
-		float t = 0f;
-		while (t < 1f) {
-			if (target != null) {
-				to = new Vector3(target.transform.position.x, target.transform.position.y, from.z);
-			}
-			t += Time.deltaTime / duration;
-			transform.position = Vector3.Lerp(from, to, t);
-			yield return null;
-		}
-		transform.position = to;
+		yield return StartCoroutine(HomingSimple.fly(transform, target, duration));
 		// The block may have been popped by something else during the flight.
 		if (target != null && target.GetComponent<Box>() != null) {
 			target.GetComponent<Box>().explode();
 			if (hitEffect != null) {
-				Instantiate(hitEffect, to, hitEffect.transform.rotation);
+				Instantiate(hitEffect, transform.position, hitEffect.transform.rotation);
 			}
 		}
 		Destroy(gameObject, fadeTime);

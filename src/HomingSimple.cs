@@ -14,7 +14,19 @@ public class HomingSimple : MonoBehaviour {
 	}
 
 	IEnumerator runHoming(GameObject target, System.Action onArrive) {
-		Vector3 from = transform.position;
+		yield return StartCoroutine(fly(transform, target, duration));
+		// Called even if the target is gone, so the caller always gets the trail back.
+		if (onArrive != null) {
+			onArrive();
+		}
+	}
+
+	/// <summary>
+	/// Flies the mover in a straight line to the target over duration seconds, following the
+	/// target while it moves and keeping the mover's own depth.
+	/// </summary>
+	public static IEnumerator fly(Transform mover, GameObject target, float duration) {
+		Vector3 from = mover.position;
 		Vector3 to = from;
 		float t = 0f;
 		while (t < 1f) {
@@ -22,14 +34,10 @@ public class HomingSimple : MonoBehaviour {
 				to = new Vector3(target.transform.position.x, target.transform.position.y, from.z);
 			}
 			t += Time.deltaTime / duration;
-			transform.position = Vector3.Lerp(from, to, t);
+			mover.position = Vector3.Lerp(from, to, t);
 			yield return null;
 		}
-		transform.position = to;
-		// Called even if the target is gone, so the caller always gets the trail back.
-		if (onArrive != null) {
-			onArrive();
-		}
+		mover.position = to;
 	}
 
 	public void trailDestroy() {
