@@ -426,7 +426,18 @@ public static class MainPrefabs
 			(g, b) => { ((ExtraBallControl)b).projectileType = ProjectileType.RED_BIRD; g.GetComponent<Collider2D>().isTrigger = true; }, 0.5f, true);
 		P["orangeExtraBall"] = Block("orangeExtraBall", typeof(ExtraBallControl), false, "ExtraBall",
 			(g, b) => { ((ExtraBallControl)b).projectileType = ProjectileType.BLUE_BIRD; g.GetComponent<Collider2D>().isTrigger = true; }, 0.5f, true);
-		P["climbingBubble"] = Block("climbingBubble", typeof(ClimbingBubble), false, "ClimbingBubble", circle: true);
+		// The penguin sticks to the turning child, which carries it round the bubble; the base line
+		// destroys that child's parent.
+		P["climbingBubble"] = Block("climbingBubble", typeof(ClimbingBubble), false, "Untagged", (g, b) =>
+		{
+			UnityEngine.Object.DestroyImmediate(g.GetComponent<Collider2D>(), true);
+			GameObject spin = Make.Obj("Spin", g.transform);
+			spin.tag = "ClimbingBubble";
+			spin.layer = BoxLayer;
+			spin.AddComponent<CircleCollider2D>().radius = 0.45f;
+			spin.AddComponent<Rotator>().tumble = 2f;
+			b.moveSpeed = 1f;
+		}, circle: true);
 		P["portal"] = Block("portal", typeof(BubblePortal), false, "Portal", (g, b) => g.GetComponent<Collider2D>().isTrigger = true, circle: true);
 	}
 
@@ -577,7 +588,7 @@ public static class MainPrefabs
 			sr.sprite = Spr("rocketPenguin", 0.9f, 0.9f);
 			RocketPenguin rp = g.AddComponent<RocketPenguin>();
 			rp.mainSprite = sr;
-			rp.rocketNudge = TPos(g, Vector3.zero, new Vector3(0, 0.1f, 0), 0.2f);
+			rp.rocketNudge = TPos(SpriteObj("Body", g.transform, 0.9f, 0.9f).gameObject, Vector3.zero, new Vector3(0, 0.1f, 0), 0.2f);
 			rp.neutralFace = Spr("rocketNeutral");
 			rp.determinedFace = Spr("rocketDetermined");
 			rp.excitedFace = Spr("rocketExcited");

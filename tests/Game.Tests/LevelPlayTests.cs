@@ -197,10 +197,18 @@ public class LevelPlayTests : GameTest
 				Assert.Null(GameObject.Find("BaseLine"));
 				GameObject rocket = OnScreen("rocketPenguin(Clone)").Single();
 				float y = rocket.transform.position.y;
-				Shots(2, () => Engine.Objects.Where(g => g.activeInHierarchy && g.GetComponent<Box>() != null && Mathf.Abs(g.transform.position.x - rocket.transform.position.x) < 0.3f
-					&& g.transform.position.y > rocket.transform.position.y).OrderBy(g => g.transform.position.y).FirstOrDefault());
+				System.Func<GameObject> above = () => Engine.Objects.Where(g => g.activeInHierarchy && g.GetComponent<Box>() != null && Mathf.Abs(g.transform.position.x - rocket.transform.position.x) < 0.3f
+					&& g.transform.position.y > rocket.transform.position.y).OrderBy(g => g.transform.position.y).FirstOrDefault();
+				// Each shot up its column: the rocket stays on the board and climbs.
+				for (int shot = 0; shot < 2; shot++)
+				{
+					Assert.True(Game.touchOpen);
+					Shots(1, above);
+					Player.Wait(2);
+					Assert.True(InView(rocket) && rocket.transform.position.y > y + 0.5f, "shot " + shot + ": " + rocket.transform.position);
+					y = rocket.transform.position.y;
+				}
 				Assert.True(int.Parse(distance.text) < 13, distance.text);
-				Assert.True(rocket.transform.position.y > y + 0.5f);
 				break;
 			}
 			case "non-stop with side cannons":
@@ -227,6 +235,19 @@ public class LevelPlayTests : GameTest
 				Player.Wait(2);
 				Assert.True(Camera.main.transform.position.y > 1);
 				Assert.Null(GameObject.Find("ResultTitle"));
+				// Shot 2 aims from the bubble through the penguin, which goes round it: released on
+				// top, it rises onto a bubble coming down, and the bubble it left counts.
+				GameObject penguin = OnScreen("greenClimbingPenguin(Clone)").Single();
+				Player.Touch(360, 1100);
+				for (float t = 0; t < 4 && (Mathf.Abs(penguin.transform.position.x - bubble.transform.position.x) > 0.15f
+					|| penguin.transform.position.y < bubble.transform.position.y); t += 0.02f) Player.Wait(0.02f);
+				float y = penguin.transform.position.y;
+				Player.Release();
+				Player.Wait(0.5f);
+				Assert.True(penguin.transform.position.y > y + 1);
+				Assert.Equal("1/10", Text("BubbleCount"));
+				Player.Wait(3);
+				Assert.NotNull(penguin.GetComponentInParent<ClimbingBubble>());
 				break;
 			}
 			case "cloud boss":
