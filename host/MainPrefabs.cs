@@ -697,6 +697,7 @@ public static class MainPrefabs
 			sb.cannonCount = 3;
 			sb.legStrength = 10;
 			sb.wallSpeed = 0.6f;
+			sb.moveSpeed = 0.6f;
 			sb.bubbleRowTimeDistance = 1f;
 			sb.startGrav = 0.1f;
 			GameObject arms = Make.Obj("Arms", g.transform);

@@ -259,6 +259,15 @@ public class LevelPlayTests : GameTest
 				GameObject boss = OnScreen(mode == "cloud boss" ? "cloudBoss(Clone)" : "sealBoss(Clone)").Single();
 				Assert.Equal(mode == "cloud boss" ? "70" : "55", CountOn(boss));
 				List<GameObject> arms = OnScreen("CannonArm");
+				if (mode == "seal boss")
+				{
+					// The arms' bubbles fall towards the line.
+					Player.Wait(3);
+					Transform pink = OnScreen("pinkBlock(Clone)").First().transform;
+					float y = pink.position.y;
+					Player.Wait(1);
+					Assert.True(pink.position.y < y - 0.1f);
+				}
 				Shots(3, Lowest);
 				if (mode == "cloud boss")
 					Assert.True(int.Parse(CountOn(boss)) < 70);
