@@ -489,8 +489,9 @@ public static class MainPrefabs
 			Projectile p = (Projectile)g.AddComponent(comp);
 			p.projectileType = type;
 			p.launchForce = 700f;
-			// A new bird rests at the launcher, ready to fire.
+			// A new bird rests at the launcher, ready to fire, as GameController sets a bird it puts there.
 			p.inPosition = true;
+			p.returned = true;
 			Fill(p);
 		});
 	}
@@ -732,6 +733,11 @@ public static class MainPrefabs
 			cb.cloudCenter = Make.Obj("CloudCenter", g.transform, 0, 0.5f);
 			cb.spawnLoc = Make.Obj("SpawnLoc", g.transform, 0, -1.2f);
 			cb.bigCannon = SpriteObj("BigCannon", g.transform, 0.6f, 0.6f, 0, -0.9f).gameObject;
+			// It steps hoverSpeed / 2 a frame and turns on reaching its left turn point or its right
+			// destination (within 0.05), so the step stays under 0.1 and no buffer lies past its destination.
+			cb.hoverSpeed = 0.1f;
+			cb.leftSideBuffer = 0.5f;
+			cb.rightSideBuffer = 0f;
 			cb.walroAcrossSpeed = 1f;
 			cb.startGrav = 0.1f;
 			cb.gravInc = 0.002f;

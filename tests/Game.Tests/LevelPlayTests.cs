@@ -270,7 +270,14 @@ public class LevelPlayTests : GameTest
 				}
 				Shots(3, Lowest);
 				if (mode == "cloud boss")
+				{
 					Assert.True(int.Parse(CountOn(boss)) < 70);
+					// The walrus patrols: it crosses the board and turns at the side.
+					List<float> xs = new List<float>();
+					for (int i = 0; i < 20; i++, Player.Wait(0.1f)) xs.Add(boss.transform.position.x);
+					float[] steps = xs.Zip(xs.Skip(1), (a, b) => b - a).Where(d => Mathf.Abs(d) > 0.01f).ToArray();
+					Assert.True(xs.Max() - xs.Min() > 2 && steps.Zip(steps.Skip(1), (a, b) => a * b < 0).Any(turn => turn), string.Join(" ", xs));
+				}
 				else
 				{
 					Assert.Equal(3, arms.Count);
