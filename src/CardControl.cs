@@ -43,6 +43,7 @@ public class CardControl : MonoBehaviour {
 	public void initLevelCard(CardControl cc,CardType cType, int cardCount, LevelPanel levelp) {
 		main.mainTexture = cc.main.mainTexture;
 		this.cardType = cType;
+		this.pType = cType == CardType.FIRE_CARD ? PowerupType.FIRE_FORCE : PowerupType.LIGHTNING_BEAM;
 		cardCountLabel.text = "" + cardCount;
 		this.levelSelect = true;
 		// With no cards owned, the count label is swapped for a buy button; fire cards sell fire

@@ -278,6 +278,21 @@ public class MapTests : GameTest
 	}
 
 	[Fact]
+	public void APowerUpBoughtFromTheLevelPanelShowsOnItsOwnCard()
+	{
+		Gems(40);
+		Finished(80);
+		Open(81);
+		Player.Press("BuyCard");
+		Player.Wait(1);
+		Player.Press("BuyPowerup");
+		Player.Wait(1);
+		Assert.Equal(1, PlayerPrefs.GetInt("LightningPowerupCount"));
+		Assert.Equal("1", Shows("CardCount"));
+		Assert.Single(Regex.Matches(Look("BuyCard"), "^BuyCard ", RegexOptions.Multiline));
+	}
+
+	[Fact]
 	public void LivesComeBackOneEveryHalfHourFromTheSavedTime()
 	{
 		PlayerPrefs.SetInt("lives", 2);
