@@ -44,7 +44,6 @@ public class LevelPanel : Panel
 	public GameObject retryButton;
 	public GameObject exitButton;
 	public GameObject retryExitButton;
-	bool initDone;
 
 	public bool currentStateIsRetry;
 	public bool ignoreMenuButton;
@@ -80,11 +79,9 @@ public class LevelPanel : Panel
      */
 	public void setLevel(int level, bool retry)
 	{
-        // The powerup update listener is registered only once, however many times a level is set.
-        if (!initDone) {
-            init ();
-            initDone = true;
-        }
+        // GameData.reset empties the powerup update listeners at each level start, so the panel
+        // registers again for each showing.
+        init ();
 		retrySet = retry;
 		retryPressed = false;
 		nextPressed = false;
@@ -203,6 +200,7 @@ public class LevelPanel : Panel
 
     public void init()
     {
+        GameData.getGameData().onPowerupUpdate.Remove(updateLabels);
         GameData.getGameData().onPowerupUpdate.Add(new GameData.PowerupUpdate(updateLabels));
     }
 

@@ -293,6 +293,21 @@ public class MapTests : GameTest
 	}
 
 	[Fact]
+	public void AfterAPlayedLevelTheLevelPanelsPurchaseStillShowsOnItsCard()
+	{
+		Gems(60);
+		RunOutOfMoves();
+		Player.Press("GiveUp");
+		Player.Wait(3);
+		Player.Press("BuyCard");
+		Player.Wait(1);
+		Player.Press("BuyPowerup");
+		Player.Wait(1);
+		Assert.Equal(1, PlayerPrefs.GetInt("LightningPowerupCount"));
+		Assert.Equal("1", Shows("CardCount"));
+	}
+
+	[Fact]
 	public void LivesComeBackOneEveryHalfHourFromTheSavedTime()
 	{
 		PlayerPrefs.SetInt("lives", 2);
