@@ -578,6 +578,8 @@ public class GameController : MonoBehaviour, InputLockable {
 
       gameData.reset();
       gameData.onCurrencyUpdate.Add(updateGemCoinLabels);
+      // The labels are otherwise written only on a change; the count may have changed on the map.
+      updateGemCoinLabels(gameData.getGemCount(), gameData.getStarPowerCount());
       platforms.gemUpdator.init();
 
       resetFields();
@@ -4433,7 +4435,7 @@ public class GameController : MonoBehaviour, InputLockable {
 
    public void updateGemCoinLabels(int gems, int coins) {
       gemLabel.text = string.Empty + gems;
-      powerupBar.currentGemCount.GetComponentInChildren<TMPro.TextMeshPro>().text = string.Empty + gems;
+      powerupBar.currentGemCount.GetComponentInChildren<TMPro.TextMeshPro>(true).text = string.Empty + gems;
    }
 
    public void addBounce(int val) {

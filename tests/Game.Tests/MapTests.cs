@@ -439,6 +439,21 @@ public class MapTests : GameTest
 	}
 
 	[Fact]
+	public void ALevelStartedFromTheMapShowsTheGemsInItsBars_AfterAPurchaseOnTheMapToo()
+	{
+		Finished(14);
+		Open(15);
+		Player.Press("BuyCard");
+		Player.Wait(1);
+		Player.Press("BuyPowerup");
+		Player.Wait(1);
+		Player.Press("PlayButton");
+		Player.Wait(4);
+		Assert.Equal("6", Shows("GemCount"));
+		Assert.Equal("6", Shows("Gems"));
+	}
+
+	[Fact]
 	public void StarPowerChangesLeaveTheMapsGemCounterShowingTheGems()
 	{
 		// At level 4 the house tutorial first sets the star power.
