@@ -278,6 +278,36 @@ public class MapTests : GameTest
 	}
 
 	[Fact]
+	public void APowerUpBoughtFromTheLevelPanelShowsOnItsOwnCard()
+	{
+		Gems(40);
+		Finished(80);
+		Open(81);
+		Player.Press("BuyCard");
+		Player.Wait(1);
+		Player.Press("BuyPowerup");
+		Player.Wait(1);
+		Assert.Equal(1, PlayerPrefs.GetInt("LightningPowerupCount"));
+		Assert.Equal("1", Shows("CardCount"));
+		Assert.Single(Regex.Matches(Look("BuyCard"), "^BuyCard ", RegexOptions.Multiline));
+	}
+
+	[Fact]
+	public void AfterAPlayedLevelTheLevelPanelsPurchaseStillShowsOnItsCard()
+	{
+		Gems(60);
+		RunOutOfMoves();
+		Player.Press("GiveUp");
+		Player.Wait(3);
+		Player.Press("BuyCard");
+		Player.Wait(1);
+		Player.Press("BuyPowerup");
+		Player.Wait(1);
+		Assert.Equal(1, PlayerPrefs.GetInt("LightningPowerupCount"));
+		Assert.Equal("1", Shows("CardCount"));
+	}
+
+	[Fact]
 	public void LivesComeBackOneEveryHalfHourFromTheSavedTime()
 	{
 		PlayerPrefs.SetInt("lives", 2);
@@ -406,6 +436,21 @@ public class MapTests : GameTest
 		Player.Wait(1);
 		Assert.True(OnScreen("StorePanel"));
 		Assert.Equal(moves + 3, gc.moves);
+	}
+
+	[Fact]
+	public void ALevelStartedFromTheMapShowsTheGemsInItsBars_AfterAPurchaseOnTheMapToo()
+	{
+		Finished(14);
+		Open(15);
+		Player.Press("BuyCard");
+		Player.Wait(1);
+		Player.Press("BuyPowerup");
+		Player.Wait(1);
+		Player.Press("PlayButton");
+		Player.Wait(4);
+		Assert.Equal("6", Shows("GemCount"));
+		Assert.Equal("6", Shows("Gems"));
 	}
 
 	[Fact]
