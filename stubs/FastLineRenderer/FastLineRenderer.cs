@@ -1,4 +1,4 @@
-// Stand-in for the FastLineRenderer asset (DigitalRuby.FastLineRenderer): a renderer that records the line segments it is given.
+// Stand-in for the FastLineRenderer asset (DigitalRuby.FastLineRenderer): a renderer that records the line segments it is given and logs each Apply.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -48,7 +48,11 @@ namespace DigitalRuby.FastLineRenderer
             for (int i = 0; i + 1 < list.Count; i += 2) Add(props, list[i], list[i + 1], callback);
         }
 
-        public void Apply() { AppliedCount = Segments.Count; }
+        public void Apply()
+        {
+            AppliedCount = Segments.Count;
+            Debug.Log("FastLineRenderer: " + AppliedCount + " line segments applied");
+        }
 
         void Add(FastLineRendererProperties p, Vector3 start, Vector3 end, Action<FastLineRendererProperties> callback)
         {

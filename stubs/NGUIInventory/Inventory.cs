@@ -1,4 +1,4 @@
-// Stand-in for NGUI's example inventory (InvDatabase, InvBaseItem, InvGameItem, InvEquipment).
+// Stand-in for NGUI's example inventory (InvDatabase, InvBaseItem, InvGameItem, InvEquipment); logs what is equipped.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -97,6 +97,7 @@ public class InvEquipment : MonoBehaviour
 		if (mItems == null || mItems.Length < count) Array.Resize(ref mItems, count);
 		InvGameItem prev = mItems[index];
 		mItems[index] = item;
+		if (item != null) Debug.Log("Equipped " + item.name + " (" + slot + ")");
 		return prev;
 	}
 
