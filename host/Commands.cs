@@ -70,15 +70,22 @@ public class Commands
 	public void Release()
 	{
 		Input.SetMouse(Input.mousePosition, false);
-		Engine.Step(Frame);
+		StepThroughFixed();
 	}
 
 	public void Key(string key)
 	{
 		Input.SetKey(key, true);
-		Engine.Step(Frame);
+		StepThroughFixed();
 		Input.SetKey(key, false);
 		Engine.Step(Frame);
+	}
+
+	// At 60 frames and 50 fixed steps a second some frames have no fixed step, and some game code reads input in FixedUpdate.
+	static void StepThroughFixed()
+	{
+		float fixedTime = Time.fixedTime;
+		do Engine.Step(Frame); while (Time.fixedTime == fixedTime && Time.timeScale > 0);
 	}
 
 	/// <summary>A tap on the named object: pointer down and up at the screen point where it is hit.</summary>
