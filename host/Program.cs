@@ -19,7 +19,7 @@ public static class Program
 		{
 			if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
 			else if (args[i] == "--test" && i + 1 < args.Length) testLevel = int.Parse(args[++i]);
-			else file = args[i];
+			else file = Path.GetFullPath(args[i]);
 		}
 		Open(scene, testLevel);
 		Commands commands = new Commands(Console.Out);
