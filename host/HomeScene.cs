@@ -72,11 +72,12 @@ public static partial class Scenes
 		new[] { BuildingGroup.CASTLE_SPIRE_LEFT, BuildingGroup.CASTLE_SPIRE_RIGHT },
 	};
 
-	/// <summary>The built-in friends of the strip and their houses (group, variant); Peep is the tutorial's.</summary>
+	/// <summary>The built-in friends of both scenes (level panels, crowns, the strip) and their houses (group, variant); Peep is the tutorial's.</summary>
 	static readonly (string id, int score, int seed, (BuildingGroup, int)[] house)[] HomeDefaultFriends =
 	{
-		("Peep", 15, 11, new[] { (BuildingGroup.BASE, 1), (BuildingGroup.EXTENSION, 0), (BuildingGroup.FENCE, 2), (BuildingGroup.FRONT, 1), (BuildingGroup.SCULPTURE, 0) }),
-		("Pingu", 45, 23, new[] { (BuildingGroup.BASE, 2), (BuildingGroup.EXTENSION, 1), (BuildingGroup.HILLSIDE, 0), (BuildingGroup.LETTERBOX, 2), (BuildingGroup.PATH, 1), (BuildingGroup.WINDMILL, 0), (BuildingGroup.WINDMILLBLADE, 1) }),
+		("Peep", 15, 1, new[] { (BuildingGroup.BASE, 1), (BuildingGroup.EXTENSION, 0), (BuildingGroup.FENCE, 2), (BuildingGroup.FRONT, 1), (BuildingGroup.SCULPTURE, 0) }),
+		("Pip", 30, 2, new[] { (BuildingGroup.BASE, 0), (BuildingGroup.EXTENSION, 2), (BuildingGroup.FENCE, 0), (BuildingGroup.LETTERBOX, 1) }),
+		("Pingu", 45, 3, new[] { (BuildingGroup.BASE, 2), (BuildingGroup.EXTENSION, 1), (BuildingGroup.HILLSIDE, 0), (BuildingGroup.LETTERBOX, 2), (BuildingGroup.PATH, 1), (BuildingGroup.WINDMILL, 0), (BuildingGroup.WINDMILLBLADE, 1) }),
 		("Waddles", 80, 37, new[] { (BuildingGroup.BASE, 0), (BuildingGroup.FENCE, 1), (BuildingGroup.TOWER, 0), (BuildingGroup.SLED, 2), (BuildingGroup.CASTLE_BASE, 1), (BuildingGroup.CASTLE_MID, 0) }),
 		("Flipper", 120, 41, new[] { (BuildingGroup.BASE, 1), (BuildingGroup.PATH, 0), (BuildingGroup.PATH_TOP, 2), (BuildingGroup.PATH_TOP_ORNAMENTS, 0), (BuildingGroup.ENTRANCE, 1) }),
 	};

@@ -52,22 +52,8 @@ public static partial class Scenes
 		pool.winFireWorks = new[] { P["winFireWorks0"], P["winFireWorks1"], P["winFireWorks2"], P["winFireWorks3"] };
 		Singletons[typeof(AssetPool)] = pool;
 		FriendData friends = Make.Add<FriendData>("FriendData");
-		// The built-in characters: their animFriendScore is the level they have reached.
-		string[] names = { "Peep", "Pip", "Pingu" };
-		friends.animFriends = new FriendItem[names.Length];
-		for (int i = 0; i < names.Length; i++)
-		{
-			FriendItem fi = Make.Add<FriendItem>("AnimFriend" + names[i], friends.transform);
-			fi.animFriend = true;
-			fi.uniqueId = names[i];
-			fi.characterSeed = i + 1;
-			fi.animFriendScore = new[] { 12, 30, 60 }[i];
-			fi.animGroup = new[] { BuildingGroup.BASE };
-			fi.animGroupVals = new[] { i % 3 };
-			fi.nameLabel = Make.Label("Name", fi.transform, names[i]);
-			fi.gameObject.SetActive(false);
-			friends.animFriends[i] = fi;
-		}
+		// The built-in characters, the same as the house strip's: their animFriendScore is the level they have reached.
+		friends.animFriends = System.Array.ConvertAll(HomeDefaultFriendPrefabs(), f => f.GetComponent<FriendItem>());
 		Singletons[typeof(FriendData)] = friends;
 		Singletons[typeof(Purchaser)] = Make.Add<Purchaser>("Purchaser");
 

@@ -223,7 +223,7 @@ public class FriendsTests : GameTest
 		Progress();
 		Boot();
 		GoHome();
-		Assert.Equal(new[] { "Flipper", "Waddles", "Pingu", "Peep", "You" }, Strip());
+		Assert.Equal(new[] { "Flipper", "Waddles", "Pingu", "Pip", "Peep", "You" }, Strip());
 
 		// Offline, the panel says so at once.
 		Application.internetReachability = NetworkReachability.NotReachable;
@@ -289,7 +289,7 @@ public class FriendsTests : GameTest
 		Player.Wait(1);
 		List<string> scores = PanelScores();
 		Assert.Equal("Bob 3000 crown", scores[0]);
-		Assert.Contains("You 1800", scores);
+		Assert.Equal(new[] { "Bob 3000 crown", "Pingu 2052", "Peep 2016", "Flipper 1934" }, scores);
 		Assert.DoesNotContain(scores, s => s.StartsWith("Cat"));
 		Assert.Empty(Engine.Exceptions);
 	}
@@ -399,7 +399,7 @@ public class FriendsTests : GameTest
 		OpenLevel1();
 		Assert.Equal(new[] { "Pip 2016 crown", "You 1800", "Pingu 1634", "Peep 1598" }, PanelScores());
 		GoHome("PanelHomeButton");
-		Assert.Equal(new[] { "Flipper", "Waddles", "Pingu", "Peep", "You" }, Strip());
+		Assert.Equal(new[] { "Flipper", "Waddles", "Pingu", "Pip", "Peep", "You" }, Strip());
 		// Signed in all the same: the player's progress is uploaded, and there is no one to cache.
 		Assert.Equal("0-1800,1-1800,2-1800", (string)MyServerData()["LB0"]["value"]);
 		Assert.False(PlayerPrefs.HasKey("HasSavedCachedFriends"));
