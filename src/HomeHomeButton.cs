@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The house builder's way-out button: at home it leaves for the level map; at a friend's house
-/// it brings the player back home.
+/// The house builder's way-out button: at home it leaves for the level map once the first tutorial
+/// is done; at a friend's house it brings the player back home.
 /// </summary>
 public class HomeHomeButton : MonoBehaviour {
 
@@ -29,7 +29,8 @@ public class HomeHomeButton : MonoBehaviour {
         if (hb.shifting) return;
         if (atFriend) {
             hb.goBackToYourHouse();
-        } else {
+        } else if (hb.firstTutDone) {
+            // The first tutorial holds its build back until it ends, while the spend is already saved.
             hb.goToMainScene();
         }
     }

@@ -119,6 +119,10 @@ public class HouseTests : GameTest
 		Player.Wait(0.5f);
 		Player.Press("Option2");
 		Player.Press("BuildButton");
+		// The way out to the map stays shut until the tutorial is done: the spend is saved, the build not yet.
+		Player.Press("PathButton");
+		Player.Wait(1);
+		Assert.Equal("Pick the house you like and tap Build. When it is ready, tap it!", Text("GuideText"));
 		// The house takes 2 s of the clock, held in memory until the tutorial ends: nothing saved to move back.
 		System.Threading.Thread.Sleep(2100);
 		Player.Wait(0.1f);
