@@ -309,10 +309,16 @@ public static class MainPrefabs
 			});
 		}
 		foreach (string n in new[] { "lossSmoke", "firepowerupBlast", "breakThroughEffect", "goodSmoke", "lineHit", "lineVaporize",
-			"fireWorks", "baseCircleChargeFlare", "chargedUpEffect", "flyingEmberPowerup", "dragonFlames", "newLevelExplode",
+			"fireWorks", "baseCircleChargeFlare", "chargedUpEffect", "dragonFlames", "newLevelExplode",
 			"markerSplash", "starSplash", "starEnergy", "gemBurst", "explodeEffect", "fireBurstUnlock", "iceBurstUnlock",
 			"natureBurstUnlock", "lightningBurstUnlock", "brightLight", "centerExplode" })
 			P[n] = Effect(n, n == "lineVaporize" ? 30f : 1f);
+		// Kept from the charge until the charged volley ends, when the game fades it out.
+		P["flyingEmberPowerup"] = Make.Prefab("flyingEmberPowerup", g =>
+		{
+			g.AddComponent<ParticleSystem>();
+			TAlpha(SpriteObj("Embers", g.transform, 0.5f, 0.5f).gameObject, 1f, 0f, 0.5f);
+		});
 		for (int i = 0; i < 4; i++) P["hypeEffect" + i] = Effect("hypeEffect" + i, 1f);
 		P["bubbleCharge"] = Effect("bubbleCharge", 5f);
 		P["topRocketLine"] = Make.Prefab("topRocketLine", g => SpriteObj("Line", g.transform, 6, 0.05f));

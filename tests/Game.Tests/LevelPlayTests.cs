@@ -386,6 +386,11 @@ public class LevelPlayTests : GameTest
 		Assert.True(charged, trace.ToString());
 		Assert.True(filled > 0.5f);
 		Assert.Equal("CHARGED!", Text("PowerChargeText"));
+		// The charged volley flies and ends: the ring empties for the next charge.
+		Assert.True(WaitForAim());
+		Shoot(new Vector3(0, 2, 9));
+		Assert.True(WaitForAim());
+		Assert.Equal(0f, ring.fillAmount);
 	}
 
 	[Fact]
