@@ -701,6 +701,9 @@ public static class MainPrefabs
 		{
 			SealBrickBoss sb = (SealBrickBoss)b;
 			Boss(g, sb);
+			// The seal holds its place in the middle, where its arms are aimed at; at the shared
+			// hover values it shook 0.13 to either side every frame.
+			sb.hoverSpeed = 0f;
 			sb.cannonCount = 3;
 			sb.legStrength = 10;
 			sb.wallSpeed = 0.6f;

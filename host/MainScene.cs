@@ -264,18 +264,18 @@ public static partial class Scenes
 		// The level's banners go with the top bar, so they leave the screen with the level.
 		Transform texts = Make.Obj("LevelTexts", top.transform, 0, -560).transform;
 		gc.hypeText = Make.Text("HypeText", texts, "", 0, 200);
-		TScale(gc.hypeText.gameObject, Vector3.zero, Vector3.one, 2f);
+		ShowAndGo(gc.hypeText.gameObject, 2f);
 		TPos(gc.hypeText.gameObject, new Vector3(0, 200, 0), new Vector3(0, 260, 0), 1f);
 		gc.hypeText.gameObject.SetActive(false);
 		gc.perfectText = Make.Text("PerfectText", texts, "", 0, 100).gameObject;
-		TScale(gc.perfectText, Vector3.zero, Vector3.one);
+		ShowAndGo(gc.perfectText, 2f);
 		TPos(gc.perfectText, new Vector3(0, 100, 0), new Vector3(0, 140, 0), 1f);
 		gc.perfectText.SetActive(false);
 		gc.perfectBonusText = Make.Text("PerfectBonus", texts, "", 0, 40).gameObject;
-		TScale(gc.perfectBonusText, Vector3.zero, Vector3.one);
+		ShowAndGo(gc.perfectBonusText, 2f);
 		TPos(gc.perfectBonusText, new Vector3(0, 40, 0), new Vector3(0, 80, 0), 1f);
 		gc.perfectBonusText.SetActive(false);
-		gc.successTween = TScale(Make.Text("Success", texts, "COMPLETE!", 0, 300).gameObject, Vector3.zero, Vector3.one);
+		gc.successTween = ShowAndGo(Make.Text("Success", texts, "COMPLETE!", 0, 300).gameObject, 2f);
 		gc.successTween.gameObject.SetActive(false);
 
 		GameObject shooter = Make.Obj("ShooterBar", ui, 0, -580);
@@ -303,7 +303,7 @@ public static partial class Scenes
 		gc.circleCharge = Tex("CircleCharge", shooter.transform, 120, 0, 80, 80);
 		gc.circleChargeBounce = TScale(gc.circleCharge.gameObject, Vector3.one, Vector3.one * 1.2f, 0.15f);
 		GameObject charge = Make.Text("PowerChargeText", texts, "CHARGED!", 0, -300).gameObject;
-		TScale(charge, Vector3.zero, Vector3.one);
+		ShowAndGo(charge, 4f);
 		TPos(charge, new Vector3(0, -300, 0), new Vector3(0, -250, 0));
 		charge.SetActive(false);
 		gc.powerChargeText = charge;
@@ -326,6 +326,15 @@ public static partial class Scenes
 		Make.Button("GiveUp", fail.transform, fail.Retry, 120, -160);
 		fail.gameObject.SetActive(false);
 		gc.failContPanel = fail;
+	}
+
+	/// <summary>A banner's scale tween: it pops up, holds, shrinks away and hides, each time the game plays it.</summary>
+	static TweenScale ShowAndGo(GameObject g, float duration)
+	{
+		TweenScale t = TScale(g, Vector3.zero, Vector3.one, duration);
+		t.animationCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.15f, 1), new Keyframe(0.85f, 1), new Keyframe(1, 0));
+		t.onFinished.Add(new EventDelegate(() => g.SetActive(false)));
+		return t;
 	}
 
 	static PowerupButton PowerupButtonObj(string name, Transform parent, PowerupType type, float x)

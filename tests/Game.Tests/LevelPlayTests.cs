@@ -142,10 +142,11 @@ public class LevelPlayTests : GameTest
 		Player.Wait(0.3f);
 		Assert.Contains(Engine.Objects, g => g.name == "blueBird(Clone)" && g.transform.position.y > -3.5f);
 		Assert.Equal("MOVES: 20", Text("LevelLabel"));
-		Assert.True(WaitForAim());
-		// Its bounces made the hype text; the block it hit popped and scored; the board dropped a
-		// row and a new row came in at the top.
-		Assert.Equal("GREAT!", Text("HypeText"));
+		// Its bounces made the hype text, shown for a moment; the block it hit popped and scored;
+		// the board dropped a row and a new row came in at the top.
+		string hype = null;
+		for (float t = 0; t < 30 && !Game.touchOpen; t += 0.1f, Player.Wait(0.1f)) hype = Text("HypeText") ?? hype;
+		Assert.Equal("GREAT!", hype);
 		Assert.Equal("1/18", Text("BubbleCount"));
 		Assert.Equal("100", Text("Points"));
 		Assert.True(Lowest().transform.position.y < firstY - 0.7f);

@@ -168,6 +168,10 @@ public class MapTests : GameTest
 		Assert.Equal(4, GameObject.Find("CurrentLevel").GetComponentInParent<PlatformInfo>().level);
 		Assert.InRange(GameObject.Find("Platform4").transform.position.y, -0.3f, 0.3f);
 		Assert.Equal("LEVEL 4", Shows("LevelTitle"));
+		// Level 3's banners have gone by the time level 4 starts.
+		Player.Press("PlayButton");
+		Player.Wait(1);
+		Assert.All(new[] { "Success", "HypeText", "PerfectText", "PerfectBonus", "PowerChargeText" }, b => Assert.False(OnScreen(b), b));
 	}
 
 	[Fact]
