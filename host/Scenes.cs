@@ -60,7 +60,7 @@ public static partial class Scenes
 			LGenSelector sel = g.AddComponent<LGenSelector>();
 			sel.lab = Make.Label("Value", g.transform);
 			sel.selectLab = Make.Label("Type", g.transform);
-			sel.but = g.AddComponent<UIButton>();
+			sel.but = Make.Add<UIButton>("Button", g.transform);
 			sel.upl = g.AddComponent<UIPopupList>();
 			sel.textures = Make.Texs("cell", 23);
 			sel.mainTex = Make.Add<UITexture>("Icon", g.transform);
