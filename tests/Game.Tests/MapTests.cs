@@ -47,6 +47,15 @@ public class MapTests : GameTest
 		Player.Wait(1);
 	}
 
+	/// <summary>The level panel's first buy button, then the purchase panel's buy.</summary>
+	void BuyFirstCard()
+	{
+		Player.Press("BuyCard");
+		Player.Wait(1);
+		Player.Press("BuyPowerup");
+		Player.Wait(1);
+	}
+
 	void Play(int level)
 	{
 		UnityEngine.Random.InitState(1);
@@ -287,10 +296,7 @@ public class MapTests : GameTest
 		Gems(40);
 		Finished(80);
 		Open(81);
-		Player.Press("BuyCard");
-		Player.Wait(1);
-		Player.Press("BuyPowerup");
-		Player.Wait(1);
+		BuyFirstCard();
 		Assert.Equal(1, PlayerPrefs.GetInt("LightningPowerupCount"));
 		Assert.Equal("1", Shows("CardCount"));
 		Assert.Single(Regex.Matches(Look("BuyCard"), "^BuyCard ", RegexOptions.Multiline));
@@ -303,10 +309,7 @@ public class MapTests : GameTest
 		RunOutOfMoves();
 		Player.Press("GiveUp");
 		Player.Wait(3);
-		Player.Press("BuyCard");
-		Player.Wait(1);
-		Player.Press("BuyPowerup");
-		Player.Wait(1);
+		BuyFirstCard();
 		Assert.Equal(1, PlayerPrefs.GetInt("LightningPowerupCount"));
 		Assert.Equal("1", Shows("CardCount"));
 	}
@@ -447,10 +450,7 @@ public class MapTests : GameTest
 	{
 		Finished(14);
 		Open(15);
-		Player.Press("BuyCard");
-		Player.Wait(1);
-		Player.Press("BuyPowerup");
-		Player.Wait(1);
+		BuyFirstCard();
 		Player.Press("PlayButton");
 		Player.Wait(4);
 		Assert.Equal("6", Shows("GemCount"));
