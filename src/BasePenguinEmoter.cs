@@ -87,9 +87,10 @@ public class BasePenguinEmoter : MonoBehaviour {
 
 			yield return new WaitForSeconds(1.5f);
 			
-			// A powerup lock during the 1.5 second hold leaves the face as is and showingFace
-			// stays true until reset.
+			// A powerup lock during the 1.5 second hold leaves the face as is and ends the loop, so
+			// reset's neutral face starts a new one.
 			if(powerupFaceLocked){
+				showingFace=false;
 				yield break;
 			}
 

@@ -545,6 +545,24 @@ public class LevelPlayTests : GameTest
 	}
 
 	[Fact]
+	public void APowerUpTakenWhileTheLaunchersFaceShowsLeavesItsFacesWorkingAfterTheVolley()
+	{
+		PlayerPrefs.SetInt("FirePowerupCount", 1);
+		StartFromMap(73);
+		Assert.True(WaitForAim());
+		BasePenguinEmoter emoter = Object.FindObjectOfType<BasePenguinEmoter>();
+		emoter.showHappy();
+		Player.Wait(0.5f);
+		Player.Press("FirePowerup");
+		Player.Wait(1.5f);
+		ShootAt(Lowest());
+		Assert.True(WaitForAim());
+		emoter.showHappy();
+		for (float t = 0; t < 3 && emoter.face.mainTexture != emoter.happyFace; t += 0.1f) Player.Wait(0.1f);
+		Assert.Same(emoter.happyFace, emoter.face.mainTexture);
+	}
+
+	[Fact]
 	public void TheRocketIntroTurnsTheRocketTowardEachLegOfItsFlight()
 	{
 		StartFromMap(7);
