@@ -68,18 +68,17 @@ public class SideCannon : MonoBehaviour
 		rigidbody2D.gravityScale = num + gravInc;
 		rigidbody2D.mass = 1f;
 		rigidbody2D.sleepMode = RigidbodySleepMode2D.NeverSleep;
-		// The value is written back into acrossSpeed, so it drifts with each shot between 80% and
-		// 110% of the previous value.
-		acrossSpeed = Random.Range(acrossSpeed * 0.8f, acrossSpeed * 1.1f);
+		// Each shot varies between 80% and 110% of acrossSpeed.
+		float shotSpeed = Random.Range(acrossSpeed * 0.8f, acrossSpeed * 1.1f);
 		if (left)
 		{
 			// Higher gravity adds 90 times the increase to the sideways push so the bubble still
 			// crosses the screen.
-			rigidbody2D.AddForce(new UnityEngine.Vector2(acrossSpeed + 90f * gravInc, 0f));
+			rigidbody2D.AddForce(new UnityEngine.Vector2(shotSpeed + 90f * gravInc, 0f));
 		}
 		else
 		{
-			rigidbody2D.AddForce(new UnityEngine.Vector2(0f - (acrossSpeed + 90f * gravInc), 0f));
+			rigidbody2D.AddForce(new UnityEngine.Vector2(0f - (shotSpeed + 90f * gravInc), 0f));
 		}
 	}
 

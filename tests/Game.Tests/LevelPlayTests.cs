@@ -221,6 +221,8 @@ public class LevelPlayTests : GameTest
 				Assert.Equal("0/20", Text("BubbleCount"));
 				Player.Wait(4);
 				Assert.Contains(OnScreen("blueBlock(Clone)"), b => Mathf.Abs(b.transform.position.x) < 2f);
+				// Each shot varies around the cannon's speed, which stays as it was set.
+				Assert.All(Engine.Objects.Where(g => g.name.EndsWith("SideCannon(Clone)")), g => Assert.Equal(100f, g.GetComponent<SideCannon>().acrossSpeed));
 				Shots(3, Lowest);
 				Player.Wait(2);
 				Assert.NotEqual("0/20", Text("BubbleCount"));
