@@ -102,8 +102,8 @@ public class DragonFireBubble : BoxControl {
 
 		yield return new WaitForSeconds(0.6f);
 		gm.setDrgonFlame(false);
-		// An interrupt has already destroyed the object, so the final explosion and homing count
-		// cleanup happen only on the normal path.
+		// An interrupt has already destroyed the object and done the cleanup, so the final
+		// explosion happens only on the normal path.
 		if(!interrupt){
 			gm.soundStorage.playSound(SoundType.BLOCK_BREAK);
 			Instantiate(finalExplode,transform.position,finalExplode.transform.rotation);
@@ -121,6 +121,11 @@ public class DragonFireBubble : BoxControl {
 	/// </summary>
 	public void interruptExplode(){
 		interrupt = true;
+		// The attack's coroutine stops with the object, so its cleanup is done here.
+		if(multiShotting){
+			GameController.getGameController().setDrgonFlame(false);
+			GameController.getGameController().removeHomingFlying();
+		}
 		GameController.getGameController().soundStorage.playSound(SoundType.BLOCK_BREAK);
 		Instantiate(explodeEffect,transform.position+new Vector3(0,0,10),explodeEffect.transform.rotation);
 		Destroy(gameObject);
