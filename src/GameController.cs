@@ -1220,11 +1220,14 @@ public class GameController : MonoBehaviour, InputLockable {
       if (currentLevel.fixedLevel || currentLevel.regularMode) {
          moves = currentLevel.levelMoveCount;
          gameLevelLabel.text = "MOVES: " + moves;
-         brickMover.setPositions(new Vector3(0, 0, 9), fixedLevelToVector);
-         clearedCount = currentLevel.fixedLevelHoldHeight;
             if (currentLevel.fixedLevel) {
+               brickMover.setPositions(new Vector3(0, 0, 9), fixedLevelToVector);
+               clearedCount = currentLevel.fixedLevelHoldHeight;
                bubbleBar.gameObject.SetActive(false);
-         }
+            }
+            else {
+               brickMover.setPositions(brickMover.transform.localPosition, brickMover.transform.localPosition - new Vector3(0, modBrickHeight, 0));
+            }
       }
       if (currentLevel.regularMode) {
          baseLine.gameObject.SetActive(true);
@@ -4394,8 +4397,9 @@ public class GameController : MonoBehaviour, InputLockable {
          }
          if (holdingQueue.ContainsKey(pair.Key)) {
             while (holdingQueue[pair.Key].Count > 0) {
-               if (holdingQueue[pair.Key].Peek() != null) {
-                  transferList.Add(holdingQueue[pair.Key].Dequeue());
+               GameObject held = holdingQueue[pair.Key].Dequeue();
+               if (held != null) {
+                  transferList.Add(held);
                }
             }
          }
