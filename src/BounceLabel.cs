@@ -56,12 +56,13 @@ public class BounceLabel : MonoBehaviour {
 		// Combo score grows as val^1.5, so val 4 gives 8 and val 9 gives 27.
 		int pointScore = (int)Mathf.Pow(val, 1.5f);
 		
-		// Only rewrites a label that already shows text, so an empty label stays blank until
-		// something else fills it.
-		if (label.text != string.Empty) {
+		// An empty text clears the label.
+		if (tex != string.Empty) {
 
 			label.text = "x" + pointScore;
 
+		} else {
+			label.text = tex;
 		}
 
 		if (val > 1) {
