@@ -44,6 +44,7 @@ public class AimLine : MonoBehaviour {
 			temp = Vector3.MoveTowards(temp,toPos,spacing);
 		}
 		index = dotList.Count - 1;
+		topStart = top.transform.localPosition;
 		// maxMag is the gap between the last two dots; once the leading dot moves that far it
 		// wraps back to the start, giving a looping march.
 		maxMag = (dotList [index].transform.localPosition - dotList [index - 1].transform.localPosition).magnitude;
