@@ -77,10 +77,10 @@ public class CannonCloudBoss : WalrusBoss, CloudCallable {
 	
 	/// <summary>
 	/// The spawn interval shrinks by 0.01 s per second of play, for example 2 s at the start and 1
-	/// s after 100 s; it reaches zero after 200 s.
+	/// s after 100 s, down to the 0.4 s that one shot's turn and fire take.
 	/// </summary>
 	public override void doBubbleSpawn() {
-		if(Time.time - lastGen > (2f - (Time.time - startTime) / 100f)) {
+		if(Time.time - lastGen > Mathf.Max(0.4f, 2f - (Time.time - startTime) / 100f)) {
 			
 			bool noObstruct = checkBubbles(goingLeft ? -1 : 1);
 			if(noObstruct) {
