@@ -188,9 +188,9 @@ public class JamJar : Machine , MoveEndUpdate {
 		{
 
 				jamLevel.fillAmount -= (0.02f);
-			if(jamLevel.fillAmount < 0.0576f)
+			if(jamLevel.fillAmount < 0.576f)
 			{
-				jamLevel.fillAmount = 0.0576f;
+				jamLevel.fillAmount = 0.576f;
 			}
 			yield return null;
 		}
