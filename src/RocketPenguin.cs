@@ -151,7 +151,7 @@ public class RocketPenguin : MonoBehaviour {
 
 		for (int j = 0; j < rowList.Count; j++) {
 			Vector2 nextPos = getNextPosition((int)rowList[j].x, (int)rowList[j].y);
-			float dist = Vector3.Distance(transform.position, nextPos);
+			float dist = Vector3.Distance(transform.localPosition, nextPos);
 			if (dist < lowestDist) {
 				lowestDist = dist;
 				closest = rowList[j];
@@ -219,7 +219,7 @@ public class RocketPenguin : MonoBehaviour {
 			checkEyes(Vector3.zero);
 		} else {
 
-			checkEyes(nextTarget);
+			checkEyes(nextTarget - transform.localPosition);
 
 			doingTransition = true;
 			if (!bumpReturn) {
