@@ -258,7 +258,7 @@ public class LevelControl : MonoBehaviour {
 				addToList (6, (int)nonConstBigCircleChance, spawnList);
 			}
 
-			if (!ballSpawnedOnRow && bigCircleChance > 0 && xLoc > 0 && yLoc < bricksAcross - 1 && !gm.blockerCheck (xLoc, yLoc, true)) {
+			if (!ballSpawnedOnRow && horizMoverChance > 0 && xLoc > 0 && yLoc < bricksAcross - 1 && !gm.blockerCheck (xLoc, yLoc, true)) {
 				addToList (7, (int)horizMoverChance, spawnList);
 			}
 
