@@ -115,7 +115,11 @@ public class AudioPlayer : MonoBehaviour
             source.loop = loop;
             SetVolume(volume);
             // Stop is scheduled at clip length plus delay; for looping sounds Stop ignores it
-            // unless forced.
+            // unless forced. A stop still pending from an earlier play is cancelled first.
+            if (co != null)
+            {
+                _instance.StopCoroutine(co);
+            }
             co = Utils.DelayedCall(_instance, () => { Stop(); }, source.clip.length + delay);
             if (delay <= 0)
             {
@@ -202,7 +206,7 @@ public class AudioPlayer : MonoBehaviour
             }
             if (fadeFinished != null)
             {
-                Utils.DelayedCall(_instance, () => fadeFinished(source.clip), time);
+                Utils.DelayedCall(_instance, () => fadeFinished(clip), time);
             }
 
             // Fades linearly from the volume at call time to zero; the sound keeps playing and is
@@ -221,7 +225,7 @@ public class AudioPlayer : MonoBehaviour
             
 			if (fadeFinished != null)
 			{
-				Utils.DelayedCall(_instance, () => fadeFinished(source.clip), time);
+				Utils.DelayedCall(_instance, () => fadeFinished(clip), time);
 			}
 
             // Minus one means ramp up to the current volume; otherwise ramps from zero up to

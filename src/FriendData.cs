@@ -73,6 +73,9 @@ public class FriendData : MonoBehaviour {
 		if(loadingUsers){
 			return;
 		}
+		// Set before starting login so a second call returns early while this one is in flight,
+		// and a load that completes at once (the cached friends) can clear it.
+		loadingUsers = true;
 		if (FacebookController.IsInitialized()) {
 			runPfLogin(true);
 		} else {
@@ -81,9 +84,6 @@ public class FriendData : MonoBehaviour {
 				runPfLogin(true);
 			});
 		}
-
-		// Set after starting login so a second call returns early while this one is in flight.
-		loadingUsers = true;
 	}
 
 	public void activeInit(System.Action onFail){

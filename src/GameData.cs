@@ -327,7 +327,7 @@ public class GameData : MonoBehaviour
 
 	public void setToNewLevel		(bool val)
 	{
-		toNextLevel = false;
+		toNextLevel = val;
 	}
 
 

@@ -124,7 +124,7 @@ public class PlayFabControl : MonoBehaviour {
         Dictionary<string, int> zoneCompletions = HouseBuilder.getCompletedItems();
         Dictionary<string, string> dataToSend = new Dictionary<string, string>();
         foreach (KeyValuePair<string, int> entry in zoneCompletions) {
-            if (PlayerPrefs.HasKey("")) {
+            if (PlayerPrefs.HasKey(entry.Key + "_" + entry.Value + "_complete")) {
                 dataToSend.Add(entry.Key, entry.Value + "");
             }
         }

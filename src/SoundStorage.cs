@@ -102,12 +102,14 @@ public class SoundStorage : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// val must lie in 0 to getMusicOptions() minus one. This sets current but not currentType or
-	/// currentName, so they keep describing the previous track.
+	/// val must lie in 0 to getMusicOptions() minus one. Game music has no SoundType of its own, so
+	/// currentType becomes NONE and setMusicVol leaves the track alone; currentName keeps describing
+	/// the previous track.
 	/// </summary>
 	public AudioPlayer.Sound getGameMusic(int val){
         fadeOutCurrent(0.6f);
         current = AudioPlayer.CreateMusic(gameMusic[val]).SetVolume (.25f).Loop().Play();
+        currentType = SoundType.NONE;
         return current;
 	}
 
@@ -185,8 +187,7 @@ public class SoundStorage : MonoBehaviour {
 		}
 
 		else if(st == SoundType.STAR_CATCH){
-			// Plays the grapeExplode clip, not starCatch.
-			return AudioPlayer.CreateSoundEffect(grapeExplode).SetVolume(.4f).Play();
+			return AudioPlayer.CreateSoundEffect(starCatch).SetVolume(.4f).Play();
 		}
 		else if(st == SoundType.STRUCTURE_BUILT){
 			return AudioPlayer.CreateSoundEffect(structureBuilt).SetVolume(.5f).Play();
@@ -346,8 +347,7 @@ public class SoundStorage : MonoBehaviour {
 		//IN CASE OF SPAM
 		if(musicQueue.Count > 0){
 			// The loop drops only null entries at the head; entries are never null when enqueued
-			// here and are never dequeued otherwise, so the queue keeps every faded track it has
-			// been given.
+			// here, and each finished fade dequeues one, so the queue holds the tracks still fading.
 			while(musicQueue.Peek() == null){
 				musicQueue.Dequeue ();
 			}
@@ -356,10 +356,10 @@ public class SoundStorage : MonoBehaviour {
 		AudioPlayer.Sound nSound = current;
 		musicQueue.Enqueue (nSound);
 
-		// The fade length is fixed at 0.6 seconds; the delay argument is not used, so callers
-		// passing different values still get the same fade.
-		nSound.FadeOut (0.6f, x => {
+		// The fade lasts delay seconds.
+		nSound.FadeOut (delay, x => {
 			nSound.Stop(true);
+			musicQueue.Dequeue ();
 		});
 	}
 

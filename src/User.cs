@@ -54,8 +54,8 @@ public class User {
         if (json["id"] == null) {
             Debug.LogError("There must be an id key on the json to create user");
         }
-        // The id is read as a double and cast to long, so very large ids can lose precision.
-        var user_id = (long)json["id"].AsDouble;
+        // The id is read as a long, so ids longer than a double holds exactly keep every digit.
+        var user_id = json["id"].AsLong;
         // An existing user keeps its name but takes the newer JSON.
         if (users.ContainsKey(user_id)) {
             var user = users[user_id];

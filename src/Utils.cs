@@ -56,7 +56,7 @@ public class Utils : MonoBehaviour {
 	}
 
 	public static T GetComponentInChildren<T>(Component on, bool includeInactive) where T : Component{
-		T[] items = on.GetComponentsInChildren<T>(true);
+		T[] items = on.GetComponentsInChildren<T>(includeInactive);
 		if (items == null || items.Length == 0) {
 			return null;
 		}
@@ -64,7 +64,7 @@ public class Utils : MonoBehaviour {
 	}
 
 	public static T GetComponentInChildren<T>(GameObject on, bool includeInactive) where T : Component{
-		T[] items = on.GetComponentsInChildren<T>(true);
+		T[] items = on.GetComponentsInChildren<T>(includeInactive);
 		if (items == null || items.Length == 0) {
 			return null;
 		}

@@ -179,7 +179,22 @@ public class FriendsTests : GameTest
 		Assert.Equal("0-1800,1-1800,2-1800", (string)mine["LB0"]["value"]);
 		Assert.Equal("bas=1", PlayerPrefs.GetString("PFDataSentHBData"));
 		Assert.Equal("0-1800,1-1800,2-1800", PlayerPrefs.GetString("PFLB0"));
+
+		// Sending all the house data: each completed structure under its group.
+		GoHome();
+		PlayFabControl.SetAllData();
+		Player.Wait(1);
+		Assert.Equal("1", (string)MyServerData()["BASE"]["value"]);
 		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void AUserKeepsEveryDigitOfALongId()
+	{
+		User ann = User.CreateUser(JSON.Parse("{\"id\":\"10155123456789017\",\"name\":\"Ann Lee\"}"));
+		User bob = User.CreateUser(JSON.Parse("{\"id\":\"10155123456789016\",\"name\":\"Bob Ray\"}"));
+		Assert.Equal(10155123456789017L, ann.GetUserID());
+		Assert.Equal("Bob Ray", bob.GetName());
 	}
 
 	[Fact]

@@ -188,6 +188,19 @@ public class ServicesTests : GameTest, IDisposable
 	}
 
 	[Fact]
+	public void UtilsFindsAnInactiveChildsComponentOnlyWhenAskedTo()
+	{
+		GameObject parent = new GameObject("Parent");
+		GameObject child = new GameObject("Child");
+		child.transform.parent = parent.transform;
+		AudioSource source = child.AddComponent<AudioSource>();
+		child.SetActive(false);
+		Assert.Null(Utils.GetComponentInChildren<AudioSource>(parent, false));
+		Assert.Null(Utils.GetComponentInChildren<AudioSource>(parent.transform, false));
+		Assert.Same(source, Utils.GetComponentInChildren<AudioSource>(parent, true));
+	}
+
+	[Fact]
 	public void AfterAWinPastLevel25TheRatePromptOpensTheStore()
 	{
 		UnityEngine.Random.InitState(19);
