@@ -1336,7 +1336,9 @@ public class HouseBuilder : MonoBehaviour, HandleInput, InputLockable {
     public bool bopOpen = false;
     public FacebookPanel facebookPanel;
     public void notifyToHomePressed() {
-        hbTut.notifyBackToHome();
+        if(hbTut != null) {
+            hbTut.notifyBackToHome();
+        }
     }
 
     #endregion

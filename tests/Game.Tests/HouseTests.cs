@@ -195,6 +195,24 @@ public class HouseTests : GameTest
 	}
 
 	[Fact]
+	public void AVisitStartedJustBeforeCollectingABuildArrivesAndTheWayHomeStaysOpen()
+	{
+		SaveHouse(5000);
+		PlayerPrefs.SetString("FENCE_np_marker", "notpurchased");
+		PlayerPrefs.SetString("FENCE_2_cb_marker", (DateTime.Now - TimeSpan.FromMinutes(16)).Ticks.ToString());
+		OpenHome();
+		// The collected build holds input while the visit's cloud comes down, with no tutorial to tell.
+		Player.Press("Pingu");
+		Player.Press("FenceMarker(Clone)");
+		Player.Wait(2);
+		Assert.Empty(Engine.Exceptions);
+		Assert.Null(GameObject.Find("CloudCoverLeft(Clone)"));
+		Player.Press("PathButton");
+		Player.Wait(2);
+		Assert.Equal("Map", Text("ToMap"));
+	}
+
+	[Fact]
 	public void TheCastleGoesUpInItsBuildOrder()
 	{
 		SaveHouse(5000, "CASTLE_MID");
