@@ -270,8 +270,10 @@ public class InteractPreview : MonoBehaviour
 
     public void setDialogue(DialogueNode dNode)
 	{
+		textToUse = dNode.text;
 		text.text = dNode.text[0];
-		notifyCount = 0;
+		// The first line shows at once, so the count advances past it.
+		notifyCount = 1;
 	}
 
 	public virtual void notifyBallReturned()

@@ -137,6 +137,20 @@ public class TutorialTests : GameTest
 	}
 
 	[Fact]
+	public void ADialogueGivenToThePreviewIsTappedThroughLineByLine()
+	{
+		Finished(14);
+		Play(14);
+		Player.Wait(5);
+		Assert.Equal("The fire penguin is here!", Text("PreviewText"));
+		DialogueNode node = new DialogueNode { text = new[] { "Ready?", "Then fire!" } };
+		Object.FindObjectOfType<InteractPreview>().setDialogue(node);
+		Assert.Equal("Ready?", Text("PreviewText"));
+		Tap();
+		Assert.Equal("Then fire!", Text("PreviewText"));
+	}
+
+	[Fact]
 	public void ABossLevelsIntroductionBringsItsOneBossOnlyWhenItEnds_AfterTheUnlockCeremonyToo()
 	{
 		// Level 20 is also the ice card's unlock level: its ceremony comes first.
