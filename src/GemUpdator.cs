@@ -15,6 +15,7 @@ public class GemUpdator : MonoBehaviour
 
     public void init()
     {
+        GameData.getGameData().onCurrencyUpdate.Remove(currencyUpdate);
         GameData.getGameData().onCurrencyUpdate.Add(currencyUpdate);
         gemLabel.text = GameData.getGameData().getGemCount() + "";
     }
@@ -66,6 +67,12 @@ public class GemUpdator : MonoBehaviour
 
     void OnDisable()
     {
+    }
+
+    // GameData outlives the scene, and its list would keep calling this label once it is gone.
+    void OnDestroy()
+    {
+        GameData.getGameData().onCurrencyUpdate.Remove(currencyUpdate);
     }
 
     public void openGemPanel()
