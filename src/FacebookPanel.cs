@@ -264,7 +264,7 @@ public class FacebookPanel : Panel {
     public override void onShow() {
     }
     public GameObject getYouItem() {
-        return youItem.gameObject;
+        return youItem != null ? youItem.gameObject : null;
     }
 
     public void SetOnLoad(Action<bool> onLoad) {
