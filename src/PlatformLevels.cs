@@ -1086,10 +1086,13 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 
 	public void onPress (bool isDown)
 	{
-		// While a tutorial is up, presses go to it, with at most one every 0.5 seconds.
-		if (htInst != null && Time.time - lastPress > 0.5f) {
-			lastPress = Time.time;
-			htInst.OnPress (true);
+		// While a tutorial is up, presses go to it, with at most one every 0.5 seconds, and none
+		// reach the map.
+		if (htInst != null) {
+			if (isDown && Time.time - lastPress > 0.5f) {
+				lastPress = Time.time;
+				htInst.OnPress (true);
+			}
 			return;
 		}
 		
