@@ -105,14 +105,18 @@ public class BaseMoodChanger : MonoBehaviour {
 		}
 		//GREEN SKY
 		else if(val<40){
-			// Entering this band turns rain on and top snow off, so scenery switches cleanly when
-			// crossing 20.
+			// Entering this band turns rain on and top snow and sparkles off, so scenery switches
+			// cleanly when crossing 20 or 40.
 			val-=20f;
 			ParticleSystem.EmissionModule em=rain.emission;
 			em.enabled=true;
 			for(int i=0;i<snow.Length;i++){
 				ParticleSystem.EmissionModule emision=snow[i].emission;
 				emision.enabled=false;
+			}
+			for(int i=0;i<sparkles.Length;i++){
+				ParticleSystem.EmissionModule enis=sparkles[i].emission;
+				enis.enabled=false;
 			}
 			val/=20;
 			//Do for mountains
@@ -136,9 +140,8 @@ public class BaseMoodChanger : MonoBehaviour {
 			                                                moon.from.z);
 		}
 		//DAY SKY TO NIGHT SKY
-		else if(val<60){
-			// Above 40 rain stops and sparkles switch on; none of these are switched back off when
-			// val drops below 40.
+		else if(val<=60){
+			// Above 40 rain stops and sparkles switch on; the band below switches the sparkles off.
 			val-=40f;
 			ParticleSystem.EmissionModule em=rain.emission;
 			em.enabled=false;
