@@ -867,7 +867,7 @@ public static class MainPrefabs
 			sp.ts = (TweenScale)sp.tween;
 			Make.Text("Message", g.transform, "All levels complete!", 0, 40);
 			Btn("CloseLevelsComplete", g.transform, sp, "closePanel", 0, -80);
-		});
+		}, true);
 		P["purchaseCompletePanel"] = Make.Prefab("PurchaseComplete", g =>
 		{
 			PurchaseCompletePanel pc = g.AddComponent<PurchaseCompletePanel>();

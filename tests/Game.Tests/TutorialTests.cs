@@ -195,4 +195,20 @@ public class TutorialTests : GameTest
 		Player.Wait(2);
 		Assert.False(OnScreen("GuideText"));
 	}
+
+	[Fact]
+	public void TheLastLevelsTutorialEndsOnTheAllLevelsCompletePanel()
+	{
+		Finished(160);
+		Load("Main");
+		Player.Wait(3);
+		Assert.Equal("You finished every level!", Text("GuideText"));
+		for (int i = 0; i < 6 && OnScreen("GuideText"); i++)
+		{
+			Player.Press("GuideText");
+			Player.Wait(1);
+		}
+		Assert.Contains("\"All levels complete!\"", Look("Message"));
+		Assert.Empty(Engine.Exceptions);
+	}
 }
