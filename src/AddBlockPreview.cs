@@ -22,11 +22,11 @@ public class AddBlockPreview : Previewer {
 		t2Val = 5;
 			cVal = 10;
 		while (active) {
-			GameObject addBlockInst = Instantiate (addBlockPiece, pbp.center.transform.position, addBlockPiece.transform.rotation) as GameObject;
+			GameObject addBlockInst = Instantiate (addBlockPiece, pbp.center.transform.position, addBlockPiece.transform.rotation);
 			addBlockInst.transform.parent = this.transform;
-			GameObject t1Inst = Instantiate (greenPiece, pbp.center.transform.position-new Vector3(1,0,0), addBlockPiece.transform.rotation) as GameObject;
+			GameObject t1Inst = Instantiate (greenPiece, pbp.center.transform.position-new Vector3(1,0,0), addBlockPiece.transform.rotation);
 			t1Inst.transform.parent = this.transform;
-			GameObject t2Inst = Instantiate (greenPiece, pbp.center.transform.position+new Vector3(1,0,0), addBlockPiece.transform.rotation) as GameObject;
+			GameObject t2Inst = Instantiate (greenPiece, pbp.center.transform.position+new Vector3(1,0,0), addBlockPiece.transform.rotation);
 			t2Inst.transform.parent = this.transform;
 			t1Inst.GetComponent<PreviewBlock> ().setVal (t1Val);
 			t2Inst.GetComponent<PreviewBlock> ().setVal (t2Val);
@@ -46,7 +46,7 @@ public class AddBlockPreview : Previewer {
 					addBlockInst.GetComponent<PreviewBlock> ().setVal (cVal);
 					// Each step spawns a fresh effect one unit toward the camera; this code never
 					// destroys it.
-					GameObject effect = Instantiate (addBlockEffect,addBlockInst.transform.position+new Vector3(0,0,-1), addBlockEffect.transform.rotation) as GameObject;
+					GameObject effect = Instantiate (addBlockEffect,addBlockInst.transform.position+new Vector3(0,0,-1), addBlockEffect.transform.rotation);
 
 			}
 			yield return new WaitForSeconds (1.5f);

@@ -91,9 +91,7 @@ public class AssetPool : MonoBehaviour {
 		if (!assetPool.ContainsKey (name)) {
 			assetPool.Add (name, new List<GameObject> ());
 		}
-		GameObject toReturn = checkExisting (name);
-
-		return toReturn;
+		return checkExisting (name);
 	}
 
 	public void resetPool()
@@ -127,7 +125,7 @@ public class AssetPool : MonoBehaviour {
 			Debug.Log ("Invalid prefab name");
 			return null;
 		}
-		GameObject newGO = GameObject.Instantiate (toCreate) as GameObject;
+		GameObject newGO = GameObject.Instantiate (toCreate);
 		newGO.transform.parent = this.transform;
 		assetPool [name].Add (newGO);
 		return newGO;

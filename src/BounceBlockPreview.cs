@@ -12,7 +12,7 @@ public class BounceBlockPreview : Previewer {
 	public override IEnumerator runPreview (GameController gm){
 		active=true;
 
-		GameObject bounceInst=Instantiate(bounceBlockPiece,pbp.center.transform.position,bounceBlockPiece.transform.rotation) as GameObject;
+		GameObject bounceInst=Instantiate(bounceBlockPiece,pbp.center.transform.position,bounceBlockPiece.transform.rotation);
 		bounceInst.transform.parent=transform;
 		while(active){
 			int count=6;
@@ -38,7 +38,7 @@ public class BounceBlockPreview : Previewer {
 			if(!active){
 				break;
 			}
-			bounceInst=Instantiate(bounceBlockPiece,pbp.center.transform.position,bounceBlockPiece.transform.rotation) as GameObject;
+			bounceInst=Instantiate(bounceBlockPiece,pbp.center.transform.position,bounceBlockPiece.transform.rotation);
 			bounceInst.transform.parent=transform;
 
 		}

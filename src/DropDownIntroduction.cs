@@ -90,8 +90,8 @@ public class DropDownIntroduction : InteractData , CustomNotify{
 		yield return new WaitForSeconds (0.4f);
 		// The tap stage is created and registered as gm.previewer before this object destroys
 		// itself.
-		GameObject go = (GameObject)Instantiate (tid);
-		tidInstance = go.GetComponent<TapInteractData>() as TapInteractData;
+		GameObject go = Instantiate (tid);
+		tidInstance = go.GetComponent<TapInteractData>();
 		tidInstance.init ();
 		gm.previewer = tidInstance;
 		Destroy (baseInstance);

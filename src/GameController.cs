@@ -551,8 +551,7 @@ public class GameController : MonoBehaviour, InputLockable {
       Screen.sleepTimeout = SleepTimeout.NeverSleep;
       gm = this;
       gameData = GameData.getGameData();
-      Bounds bounds = new Bounds();
-      bounds = CameraExtensions.OrthographicBounds(Camera.main);
+      Bounds bounds = CameraExtensions.OrthographicBounds(Camera.main);
       // Positive when the real camera top is lower than the authored 5.35, for example 5.35 - 5.0
       // = 0.35.
       boundsMod = standardBoundsTop - bounds.max.y;
@@ -595,7 +594,7 @@ public class GameController : MonoBehaviour, InputLockable {
       }
       startingStarPower = GameData.getGameData().getStarPowerCount();
 
-      currentLevel = (LevelControl)Instantiate(loadLevel(currentLevelOpen));
+      currentLevel = Instantiate(loadLevel(currentLevelOpen));
       currentLevel.init();
       timeToWait = timeToWaitBlue;
       if (currentLevel.orangePenguin) {
@@ -706,7 +705,7 @@ public class GameController : MonoBehaviour, InputLockable {
          rocketDistance.gameObject.SetActive(true);
          baseLine.gameObject.SetActive(false);
 
-         rbsInst = (GameObject)Instantiate(rocketBaseDestroyer);
+         rbsInst = Instantiate(rocketBaseDestroyer);
          penguinRescueLabel.gameObject.SetActive(false);
 
          birdOnMenu.gameObject.SetActive(false);
@@ -740,7 +739,7 @@ public class GameController : MonoBehaviour, InputLockable {
       if (currentLevel.hasAutoCannon) {
          cannonAutoTarget = true;
          baseLine.transform.localPosition = baseLine.GetComponent<TweenPosition>().to;
-         autoCannonInst = (GameObject)Instantiate(autoCannon, startPos, autoCannon.transform.rotation);
+         autoCannonInst = Instantiate(autoCannon, startPos, autoCannon.transform.rotation);
       }
       StartCoroutine(runBeginEvents());
       if (currentLevel.interactPreviewer != null) {
@@ -901,7 +900,7 @@ public class GameController : MonoBehaviour, InputLockable {
 
    public void createBoss() {
       foreach (GameObject boss in currentLevel.boss) {
-         GameObject bossInst = (GameObject)Instantiate(boss, new Vector3(0f, 15f, 8f), boss.transform.rotation);
+         GameObject bossInst = Instantiate(boss, new Vector3(0f, 15f, 8f), boss.transform.rotation);
          addMachine(bossInst);
          quickBubbleAdd(bossInst);
          bossInst.GetComponent<Box>().init(currentLevel.bossVal, this);
@@ -927,7 +926,7 @@ public class GameController : MonoBehaviour, InputLockable {
       sideCannonInst = new List<GameObject>();
       for (int i = 0; i < sideCannonLocs.Length; i++) {
          if (sideCannonLocs[i].x < 0) {
-            var sideCannonInstLeft = (GameObject)Instantiate(leftSideCannon, sideCannonLocs[i], leftSideCannon.transform.rotation);
+            var sideCannonInstLeft = Instantiate(leftSideCannon, sideCannonLocs[i], leftSideCannon.transform.rotation);
             sideCannonInst.Add(sideCannonInstLeft);
             // Index + 4 is passed to the cannon as its identifier; left or right is chosen by the
             // sign of the configured x.
@@ -935,7 +934,7 @@ public class GameController : MonoBehaviour, InputLockable {
             sideCannonInstLeft.GetComponent<TweenPosition>().from = sideCannonLocs[i];
          }
          else {
-            var sideCannonInstRight = (GameObject)Instantiate(rightSideCannon, sideCannonLocs[i], rightSideCannon.transform.rotation);
+            var sideCannonInstRight = Instantiate(rightSideCannon, sideCannonLocs[i], rightSideCannon.transform.rotation);
             sideCannonInst.Add(sideCannonInstRight);
             sideCannonInstRight.GetComponent<SideCannon>().init(false, i + 4, currentLevel.getBlockValue(), blueBlock);
             sideCannonInstRight.GetComponent<TweenPosition>().from = sideCannonLocs[i];
@@ -1202,7 +1201,7 @@ public class GameController : MonoBehaviour, InputLockable {
       // so only the state set after this point survives.
       resetFields();
 
-      currentLevel = (LevelControl)Instantiate(loadLevel(currentLevelOpen));
+      currentLevel = Instantiate(loadLevel(currentLevelOpen));
       currentLevel.init();
 
       startPos = new Vector3(currentLevel.getStartXPos(), originalStartPos.y, originalStartPos.z);
@@ -1211,11 +1210,11 @@ public class GameController : MonoBehaviour, InputLockable {
       addStartBalls();
       baseLine.reset();
       if (currentLevel.rocketLevel) {
-         rbsInst = (GameObject)Instantiate(rocketBaseDestroyer);
+         rbsInst = Instantiate(rocketBaseDestroyer);
       }
       if (currentLevel.hasAutoCannon) {
          cannonAutoTarget = true;
-         autoCannonInst = (GameObject)Instantiate(autoCannon, startPos, autoCannon.transform.rotation);
+         autoCannonInst = Instantiate(autoCannon, startPos, autoCannon.transform.rotation);
       }
       if (currentLevel.fixedLevel || currentLevel.regularMode) {
          moves = currentLevel.levelMoveCount;
@@ -1289,7 +1288,7 @@ public class GameController : MonoBehaviour, InputLockable {
       balls.Add(currentProjType, new Queue<GameObject>());
       ballCounts.Add(currentProjType, currentLevel.startBallCount);
 
-      var inst = (GameObject)Instantiate(getProjectile(ProjectileType.BLUE_BIRD), startPos, currentProjectile.transform.rotation);
+      var inst = Instantiate(getProjectile(ProjectileType.BLUE_BIRD), startPos, currentProjectile.transform.rotation);
       inst.GetComponent<ProjectileControl>().doEyes = true;
       activeBallDict[currentProjType].Add(inst);
       inst.GetComponent<Rigidbody2D>().velocity = new Vector3(0f, 0f);
@@ -2039,7 +2038,7 @@ public class GameController : MonoBehaviour, InputLockable {
             Instantiate(fireWorks, new Vector3(0, 0, 15), fireWorks.transform.rotation);
             soundStorage.playSound(SoundType.FIREWORKS);
             hypeText.text = "AMAZING";
-            GameObject snapEf = (GameObject)Instantiate(hypeEffects[3]);
+            GameObject snapEf = Instantiate(hypeEffects[3]);
             snapEf.transform.localScale = new Vector3(1f, 1f, 1f);
             chargePoints = 4;
             doBasepwrup = false;
@@ -2048,19 +2047,19 @@ public class GameController : MonoBehaviour, InputLockable {
          else if (ratio > 15f * hypeMultVal) {
             hypeText.GetComponent<TweenScale>().duration = 1.5f;
             hypeText.text = "EXCELLENT";
-            GameObject snapEf = (GameObject)Instantiate(hypeEffects[2]);
+            GameObject snapEf = Instantiate(hypeEffects[2]);
             snapEf.transform.localScale = new Vector3(1f, 1f, 1f);
             chargePoints = 3;
          }
          else if (ratio > 10f * hypeMultVal) {
             hypeText.text = "GREAT!";
-            GameObject snapEf = (GameObject)Instantiate(hypeEffects[1]);
+            GameObject snapEf = Instantiate(hypeEffects[1]);
             snapEf.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
             chargePoints = 2;
          }
 
          if (doBasepwrup) {
-            GameObject snapEf = (GameObject)Instantiate(hypeEffects[0]);
+            GameObject snapEf = Instantiate(hypeEffects[0]);
             snapEf.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
          }
 
@@ -2190,7 +2189,7 @@ public class GameController : MonoBehaviour, InputLockable {
       else if (pt == ProjectileType.PANDA) {
          toInst = panBlank;
       }
-      var blankInst = (GameObject)Instantiate(toInst, from + new Vector3(0, 0, .1f), toInst.transform.rotation);
+      var blankInst = Instantiate(toInst, from + new Vector3(0, 0, .1f), toInst.transform.rotation);
       TweenPosition.Begin(blankInst, .15f, to);
       yield return new WaitForSeconds(.15f);
       Destroy(blankInst);
@@ -2475,7 +2474,7 @@ public class GameController : MonoBehaviour, InputLockable {
          else if (i == currentLevel.bricksAcross - 1) {
             appliedCannon = cannonPieceRight;
          }
-         GameObject brickInst = (GameObject)Instantiate(appliedCannon);
+         GameObject brickInst = Instantiate(appliedCannon);
          if (currentLevel.secondaryInteract != null) {
             cannonPause = true;
          }
@@ -2505,7 +2504,7 @@ public class GameController : MonoBehaviour, InputLockable {
       }
 
       int walrusPos = UnityEngine.Random.Range(0, cannonPieces.Length);
-      GameObject walrusInst = (GameObject)Instantiate(walrusJumper, cannonPieces[walrusPos].transform.position + new Vector3(0, .9f, 0), walrusJumper.transform.rotation);
+      GameObject walrusInst = Instantiate(walrusJumper, cannonPieces[walrusPos].transform.position + new Vector3(0, .9f, 0), walrusJumper.transform.rotation);
       walrusInst.transform.parent = cannonPieces[walrusPos].GetComponent<CannonPlatformPart>().tweenScale.gameObject.transform;
       cannonPieces[walrusPos].GetComponent<CannonPlatformPart>().attachWalrus(walrusInst);
 
@@ -2568,13 +2567,11 @@ public class GameController : MonoBehaviour, InputLockable {
    /// otherwise only big boxes).
    /// </summary>
    public bool blockerCheck(int x, int y, bool all) {
-      bool returnVal = checkBlock(x - 1, y, all) || checkBlock(x, y + 1, all) || checkBlock(x, y - 1, all);
-      return returnVal;
+      return checkBlock(x - 1, y, all) || checkBlock(x, y + 1, all) || checkBlock(x, y - 1, all);
    }
 
    public bool lowerCheck(int x, int y, bool all) {
-      bool returnVal = checkBlock(x - 1, y, all);
-      return returnVal;
+      return checkBlock(x - 1, y, all);
    }
 
    public bool checkBlock(int x, int y, bool all) {
@@ -2906,7 +2903,7 @@ public class GameController : MonoBehaviour, InputLockable {
          }
       }
       else {
-         GameObject instance = (GameObject)Instantiate(getProjectile(typeToFire), startFiringPos, getProjectile(typeToFire).transform.rotation);
+         GameObject instance = Instantiate(getProjectile(typeToFire), startFiringPos, getProjectile(typeToFire).transform.rotation);
          activeBallDict[typeToFire].Add(instance);
          instance.GetComponent<Projectile>().launch(currentAngle, this);
          if (instance.GetComponent<Projectile>().oneShot) {
@@ -3710,7 +3707,7 @@ public class GameController : MonoBehaviour, InputLockable {
 
                }
                else {
-                  var instance = (GameObject)Instantiate(getProjectile(pt), startPos - new Vector3(0f, 0f, .2f), getProjectile(pt).transform.rotation);
+                  var instance = Instantiate(getProjectile(pt), startPos - new Vector3(0f, 0f, .2f), getProjectile(pt).transform.rotation);
                   activeBallDict[pt].Add(instance);
                   inHolding = instance;
                   instance.GetComponent<Projectile>().inPosition = true;
@@ -3904,7 +3901,7 @@ public class GameController : MonoBehaviour, InputLockable {
             string str = levelArray[i, j].Trim();
             int count2 = 0;
             if (i >= (levelArray.GetLength(0) - 1) && currentLevel.rocketLevel && rocketLineInst == null) {
-               rocketLineInst = (GameObject)Instantiate(AssetPool.getPool().topRocketLine);
+               rocketLineInst = Instantiate(AssetPool.getPool().topRocketLine);
                setInstance(rocketLineInst, i + 1, j, negativeDist);
                rocketLineInst.transform.localPosition += new Vector3(3f, .4f, 0f);
             }
@@ -3922,7 +3919,7 @@ public class GameController : MonoBehaviour, InputLockable {
                   if (breakable == null) {
                      Debug.Log("Array check trim = " + orig.Trim());
                   }
-                  GameObject br = (GameObject)Instantiate(breakable);
+                  GameObject br = Instantiate(breakable);
                   setInstance(br, i, j, negativeDist);
                   br.GetComponent<Breakable>().init(i, j);
                   breakablePieces[i, j] = br;
@@ -3990,7 +3987,7 @@ public class GameController : MonoBehaviour, InputLockable {
             if (go == null) {
                continue;
             }
-            GameObject buObj = (GameObject)Instantiate(go);
+            GameObject buObj = Instantiate(go);
             setInstance(buObj, i, j, negativeDist);
             if (buObj.GetComponent<RocketPenguin>() != null) {
                buObj.GetComponent<RocketPenguin>().init(i, j, this);
@@ -4124,7 +4121,7 @@ public class GameController : MonoBehaviour, InputLockable {
    }
 
    void createDiscoInst(DiscoLoc dl) {
-      GameObject piece = (GameObject)Instantiate(dl.pref);
+      GameObject piece = Instantiate(dl.pref);
       coveredPieces[dl.xLoc, dl.yLoc] = piece;
       setInstance(piece, dl.xLoc, dl.yLoc, dl.neg);
    }
@@ -4154,7 +4151,7 @@ public class GameController : MonoBehaviour, InputLockable {
    }
 
    public GameObject createBubblePub(GameObject pref, int xPos, int yPos, int val) {
-      GameObject go = (GameObject)Instantiate(pref);
+      GameObject go = Instantiate(pref);
       setInstance(go, xPos, yPos, 0);
       if (go.GetComponent<Box>() != null) {
          boxLocs[xPos, yPos] = go;
@@ -4581,9 +4578,7 @@ public class GameController : MonoBehaviour, InputLockable {
       if (pref == null) {
          return null;
       }
-      GameObject go = null;
-
-      go = (GameObject)Instantiate(pref, pref.transform.localScale, pref.transform.rotation);
+      GameObject go = Instantiate(pref, pref.transform.localScale, pref.transform.rotation);
       go.transform.localScale *= sizeMod;
       go.GetComponent<BoxControl>().init(spawnVal, this);
       go.transform.position = pos;
@@ -4620,13 +4615,12 @@ public class GameController : MonoBehaviour, InputLockable {
          int backgroundType = (int)(currentLevelOpen / 20f);
          go = getLevelBackground(backgroundType);
       }
-      levelBackground = (GameObject)Instantiate(go);
+      levelBackground = Instantiate(go);
       levelBackground.transform.position -= new Vector3(0f, 1, -600);
    }
 
    GameObject getLevelBackground(int val) {
-      GameObject pref = Resources.Load("LevelBackgrounds/Background" + val) as GameObject;
-      return pref;
+      return Resources.Load("LevelBackgrounds/Background" + val) as GameObject;
    }
 
    public void raisePowerupBar() {
@@ -4788,10 +4782,10 @@ public class GameController : MonoBehaviour, InputLockable {
          }
       }
       bpe.lockHype();
-      cupEffInst = (GameObject)Instantiate(chargedUpEffect);
+      cupEffInst = Instantiate(chargedUpEffect);
       cupEffInst.transform.parent = bpe.transform;
       cupEffInst.transform.localPosition = new Vector3(0, 65f, 0);
-      flyingEmInst = (GameObject)Instantiate(flyingEmberPowerup);
+      flyingEmInst = Instantiate(flyingEmberPowerup);
    }
 
    public void resetPowerups() {
@@ -4851,7 +4845,7 @@ public class GameController : MonoBehaviour, InputLockable {
    }
 
    void createPowerupPenguin(GameObject peng, ProjectileType pt) {
-      firePengInst = (GameObject)Instantiate(peng, startPos, peng.transform.rotation);
+      firePengInst = Instantiate(peng, startPos, peng.transform.rotation);
       Queue<GameObject> go = new Queue<GameObject>();
       go.Enqueue(firePengInst);
       if (!ballCounts.ContainsKey(pt)) {

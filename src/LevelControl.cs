@@ -212,7 +212,7 @@ public class LevelControl : MonoBehaviour {
 		// Climbing mode skips the weighted draw and always returns a climbing bubble. It still
 		// counts toward both totals so the curves keep advancing.
 		if (gm.currentLevel.climbingMode) {
-			GameObject toRet = Instantiate (gm.climbingBubble) as GameObject;
+			GameObject toRet = Instantiate (gm.climbingBubble);
 			totalBlocks++;
 			totalSpawned++;
 
@@ -340,91 +340,91 @@ public class LevelControl : MonoBehaviour {
 				spawner = gm.vertBlock;
 			}
 
-			toSpawn = Instantiate (spawner) as GameObject;
+			toSpawn = Instantiate (spawner);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 		} else if (random2 == 3) {
-			toSpawn = Instantiate (gm.multiShotBlock) as GameObject;
+			toSpawn = Instantiate (gm.multiShotBlock);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 		} else if (random2 == 4) {
 			gm.addToBlocksDestroyed ();
-			toSpawn = Instantiate (gm.brickBlock) as GameObject;
+			toSpawn = Instantiate (gm.brickBlock);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 		} else if (random2 == 5 || random2 == 6) {
-			toSpawn = Instantiate (gm.bigCircle) as GameObject;
+			toSpawn = Instantiate (gm.bigCircle);
 			// Big circles get double the strength, for example 2 * 15 = 30.
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal * 2, gm);
 		} else if (random2 == 7) {
-			toSpawn = Instantiate (getStandardBlock (gm)) as GameObject;
+			toSpawn = Instantiate (getStandardBlock (gm));
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 			toSpawn.GetComponent<BoxControl> ().horizMove = true;
 			toSpawn.GetComponent<BoxControl> ().big = true;
 		} else if (random2 == 8) {
-			toSpawn = Instantiate (gm.giveBlock) as GameObject;
+			toSpawn = Instantiate (gm.giveBlock);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 		} else if (random2 == 9) {
-			toSpawn = Instantiate (gm.vanishBlock) as GameObject;
+			toSpawn = Instantiate (gm.vanishBlock);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 		} else if (random2 == 10) {
-			toSpawn = Instantiate (getStandardBlock (gm)) as GameObject;
+			toSpawn = Instantiate (getStandardBlock (gm));
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 			toSpawn.GetComponent<BoxControl> ().questionBox = true;
 		} else if (random2 == 11) {
-			toSpawn = Instantiate (gm.coinBrick) as GameObject;
+			toSpawn = Instantiate (gm.coinBrick);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 		} else if (random2 == 12) {
-			toSpawn = Instantiate (gm.cannon3Machine) as GameObject;
+			toSpawn = Instantiate (gm.cannon3Machine);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 			// The machine part gets half the block value, truncated; for example 15 / 2 = 7.
 			toSpawn.GetComponent<Machine>().machineInit(blockDestVal/2);
 			gm.addMachine (toSpawn);
 		} else if (random2 == 13) {
-			toSpawn = Instantiate (gm.sawPlatform) as GameObject;
+			toSpawn = Instantiate (gm.sawPlatform);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 		} else if (random2 == 14) {
-			toSpawn = Instantiate (gm.cannon3MachineGive) as GameObject;
+			toSpawn = Instantiate (gm.cannon3MachineGive);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 			toSpawn.GetComponent<Machine>().machineInit(blockDestVal/2);
 			gm.addMachine (toSpawn);
 		} else if (random2 == 15) {
-			toSpawn = Instantiate (gm.grapeBomb) as GameObject;
+			toSpawn = Instantiate (gm.grapeBomb);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 		} else if (random2 == 16) {
-			toSpawn = Instantiate (gm.candyWrapper) as GameObject;
+			toSpawn = Instantiate (gm.candyWrapper);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 		} else if (random2 == 17) {
 			if (regularMode) {
-				toSpawn = Instantiate (gm.jamMachineReg) as GameObject;
+				toSpawn = Instantiate (gm.jamMachineReg);
 			} else {
-				toSpawn = Instantiate (gm.jamMachine) as GameObject;
+				toSpawn = Instantiate (gm.jamMachine);
 			}
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 			gm.addMachine (toSpawn);
 		} else if (random2 == 18) {
-			toSpawn = Instantiate (gm.redCandyWrapper) as GameObject;
+			toSpawn = Instantiate (gm.redCandyWrapper);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 		} else if (random2 == 19) {
-			toSpawn = Instantiate (gm.jamMachineReg) as GameObject;
+			toSpawn = Instantiate (gm.jamMachineReg);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 			toSpawn.GetComponent<BoxControl> ().big = false;
 			gm.addMachine (toSpawn);
 		} else if (random2 == 20) {
-			toSpawn = Instantiate (gm.cloudBubble) as GameObject;
+			toSpawn = Instantiate (gm.cloudBubble);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 			gm.addCloudBubble (toSpawn);
 		} else if (random2 == 21) {
-			toSpawn = Instantiate (gm.pinkBlock) as GameObject;
+			toSpawn = Instantiate (gm.pinkBlock);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 		} else if (random2 == 22) {
-			toSpawn = Instantiate (gm.yellowBlock) as GameObject;
+			toSpawn = Instantiate (gm.yellowBlock);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 		} else if (random2 == 23) {
-			toSpawn = Instantiate (gm.grapeBlock) as GameObject;
+			toSpawn = Instantiate (gm.grapeBlock);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 		} else if (random2 == 24) {
-			toSpawn = Instantiate (gm.dragonFireBubble) as GameObject;
+			toSpawn = Instantiate (gm.dragonFireBubble);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 		} else {
-			toSpawn = Instantiate (getStandardBlock (gm)) as GameObject;
+			toSpawn = Instantiate (getStandardBlock (gm));
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 		}
 

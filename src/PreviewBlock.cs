@@ -46,7 +46,7 @@ public class PreviewBlock : MonoBehaviour {
 
 	public void explode() {
 		if (explodeEffect != null) {
-			GameObject effect = Instantiate(explodeEffect, transform.position, explodeEffect.transform.rotation) as GameObject;
+			GameObject effect = Instantiate(explodeEffect, transform.position, explodeEffect.transform.rotation);
 			// Kept with the preview, so hiding the preview hides the effect too.
 			effect.transform.parent = transform.parent;
 		}

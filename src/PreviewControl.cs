@@ -21,7 +21,7 @@ public class PreviewControl : MonoBehaviour {
 			return;
 		}
 		while (dots.Count < dotCount) {
-			GameObject dot = (GameObject)Instantiate(dotPrefab);
+			GameObject dot = Instantiate(dotPrefab);
 			dot.transform.parent = transform;
 			dots.Add(dot);
 		}

@@ -8,7 +8,7 @@ public class VanishPreviewer : Previewer {
 
 	public override IEnumerator runPreview (GameController gm) {
 		active = true;
-		GameObject vanishInst = Instantiate (vanishPiece, pbp.center.transform.position, vanishPiece.transform.rotation) as GameObject;
+		GameObject vanishInst = Instantiate (vanishPiece, pbp.center.transform.position, vanishPiece.transform.rotation);
 		vanishInst.transform.parent = transform;
 		while (active) {
 			yield return new WaitForSeconds(1.2f);
@@ -16,7 +16,7 @@ public class VanishPreviewer : Previewer {
 			if (!active) break;
 			(vanishInst.GetComponent<PreviewBlock> ()).tweenIn();
 			// Parented to the previewer so it moves with it; destroyed at the next tweenOut.
-			GameObject starInst = Instantiate (stars, vanishInst.transform.position, stars.transform.rotation) as GameObject;
+			GameObject starInst = Instantiate (stars, vanishInst.transform.position, stars.transform.rotation);
 			starInst.transform.parent = transform;
 			yield return new WaitForSeconds(1.2f);
 			if (!active) break;
