@@ -3897,7 +3897,7 @@ public class GameController : MonoBehaviour, InputLockable {
       for (int i = startPos; i < levelArray.GetLength(0) && i < endPos; i++) {
          GameObject go = null;
          for (int j = 0; j < levelArray.GetLength(1); j++) {
-            string o = levelArray[i, j];
+            string cell = levelArray[i, j];
             string str = levelArray[i, j].Trim();
             int count2 = 0;
             if (i >= (levelArray.GetLength(0) - 1) && currentLevel.rocketLevel && rocketLineInst == null) {
@@ -3994,7 +3994,7 @@ public class GameController : MonoBehaviour, InputLockable {
                rocketPengInst = buObj.GetComponent<RocketPenguin>();
                rocketPenguinMax = i;
             }
-            initBox(buObj, i, j, count2, o);
+            initBox(buObj, i, j, count2, cell);
             if (buObj.GetComponent<FatPenguin>() != null) {
                fpInstances.Add(buObj.GetComponent<FatPenguin>());
 
@@ -4011,7 +4011,7 @@ public class GameController : MonoBehaviour, InputLockable {
                }
                buObj.GetComponent<MachineNode>().setLoc(i, j);
 
-               string subVal = o.Substring(count2 + 1, o.Length - count2 - 1);
+               string subVal = cell.Substring(count2 + 1, cell.Length - count2 - 1);
                buObj.GetComponent<MachineNode>().setBubbleVal(int.Parse(subVal.Trim()));
                mNodeInstances.Add(buObj.GetComponent<MachineNode>());
                matrixLocs[i, j] = buObj;

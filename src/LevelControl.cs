@@ -299,7 +299,7 @@ public class LevelControl : MonoBehaviour {
 		// Weighted draw. Each kind adds as many entries as its whole-number chance, so the chances
 		// read as percent out of 100. For example, ball 10 and coin 5 add 15 entries, and the 85
 		// left over go to kind 0, the standard block.
-		int random2 = spawnList [randomInt];
+		int spawnKind = spawnList [randomInt];
 
 		// The value is computed once, before the branch, so every kind below starts from the same
 		// strength.
@@ -320,7 +320,7 @@ public class LevelControl : MonoBehaviour {
 			lastBoostVal = totalSpawned;
 			ballCountOnRow++;
 			ballSpawnedOnRow = true;
-		} else if (random2 == 1) {
+		} else if (spawnKind == 1) {
 			if (orangePenguin) {
 				toSpawn = Instantiate (gm.orangeExtraBall);
 			} else {
@@ -330,7 +330,7 @@ public class LevelControl : MonoBehaviour {
 			ballSpawnedOnRow = true;
 			ballCountOnRow++;
 			ballsSpawned++;
-		}else if (random2 == 2) {
+		}else if (spawnKind == 2) {
 			int randomSpawn = UnityEngine.Random.Range (0, 2);
 			GameObject spawner = null;
 
@@ -342,56 +342,56 @@ public class LevelControl : MonoBehaviour {
 
 			toSpawn = Instantiate (spawner);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
-		} else if (random2 == 3) {
+		} else if (spawnKind == 3) {
 			toSpawn = Instantiate (gm.multiShotBlock);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
-		} else if (random2 == 4) {
+		} else if (spawnKind == 4) {
 			gm.addToBlocksDestroyed ();
 			toSpawn = Instantiate (gm.brickBlock);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
-		} else if (random2 == 5 || random2 == 6) {
+		} else if (spawnKind == 5 || spawnKind == 6) {
 			toSpawn = Instantiate (gm.bigCircle);
 			// Big circles get double the strength, for example 2 * 15 = 30.
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal * 2, gm);
-		} else if (random2 == 7) {
+		} else if (spawnKind == 7) {
 			toSpawn = Instantiate (getStandardBlock (gm));
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 			toSpawn.GetComponent<BoxControl> ().horizMove = true;
 			toSpawn.GetComponent<BoxControl> ().big = true;
-		} else if (random2 == 8) {
+		} else if (spawnKind == 8) {
 			toSpawn = Instantiate (gm.giveBlock);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
-		} else if (random2 == 9) {
+		} else if (spawnKind == 9) {
 			toSpawn = Instantiate (gm.vanishBlock);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
-		} else if (random2 == 10) {
+		} else if (spawnKind == 10) {
 			toSpawn = Instantiate (getStandardBlock (gm));
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 			toSpawn.GetComponent<BoxControl> ().questionBox = true;
-		} else if (random2 == 11) {
+		} else if (spawnKind == 11) {
 			toSpawn = Instantiate (gm.coinBrick);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
-		} else if (random2 == 12) {
+		} else if (spawnKind == 12) {
 			toSpawn = Instantiate (gm.cannon3Machine);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 			// The machine part gets half the block value, truncated; for example 15 / 2 = 7.
 			toSpawn.GetComponent<Machine>().machineInit(blockDestVal/2);
 			gm.addMachine (toSpawn);
-		} else if (random2 == 13) {
+		} else if (spawnKind == 13) {
 			toSpawn = Instantiate (gm.sawPlatform);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
-		} else if (random2 == 14) {
+		} else if (spawnKind == 14) {
 			toSpawn = Instantiate (gm.cannon3MachineGive);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 			toSpawn.GetComponent<Machine>().machineInit(blockDestVal/2);
 			gm.addMachine (toSpawn);
-		} else if (random2 == 15) {
+		} else if (spawnKind == 15) {
 			toSpawn = Instantiate (gm.grapeBomb);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
-		} else if (random2 == 16) {
+		} else if (spawnKind == 16) {
 			toSpawn = Instantiate (gm.candyWrapper);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
-		} else if (random2 == 17) {
+		} else if (spawnKind == 17) {
 			if (regularMode) {
 				toSpawn = Instantiate (gm.jamMachineReg);
 			} else {
@@ -399,28 +399,28 @@ public class LevelControl : MonoBehaviour {
 			}
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 			gm.addMachine (toSpawn);
-		} else if (random2 == 18) {
+		} else if (spawnKind == 18) {
 			toSpawn = Instantiate (gm.redCandyWrapper);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
-		} else if (random2 == 19) {
+		} else if (spawnKind == 19) {
 			toSpawn = Instantiate (gm.jamMachineReg);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 			toSpawn.GetComponent<BoxControl> ().big = false;
 			gm.addMachine (toSpawn);
-		} else if (random2 == 20) {
+		} else if (spawnKind == 20) {
 			toSpawn = Instantiate (gm.cloudBubble);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 			gm.addCloudBubble (toSpawn);
-		} else if (random2 == 21) {
+		} else if (spawnKind == 21) {
 			toSpawn = Instantiate (gm.pinkBlock);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
-		} else if (random2 == 22) {
+		} else if (spawnKind == 22) {
 			toSpawn = Instantiate (gm.yellowBlock);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
-		} else if (random2 == 23) {
+		} else if (spawnKind == 23) {
 			toSpawn = Instantiate (gm.grapeBlock);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
-		} else if (random2 == 24) {
+		} else if (spawnKind == 24) {
 			toSpawn = Instantiate (gm.dragonFireBubble);
 			toSpawn.GetComponent<BoxControl> ().init (blockDestVal, gm);
 		} else {
