@@ -118,7 +118,7 @@ public abstract class Box : MonoBehaviour {
 	/// </summary>
 	public void lossExplode(int count) {
 		if (count % 2 == 0) {
-			GameObject puff = (GameObject)GameObject.Instantiate(AssetPool.getPool().lossSmoke,
+			GameObject puff = GameObject.Instantiate(AssetPool.getPool().lossSmoke,
 			                                                     this.transform.position + new Vector3(0, 0, 8),
 			                                                     this.transform.rotation);
 		}
@@ -282,7 +282,7 @@ public abstract class Box : MonoBehaviour {
 	public void setPenguin(bool val) {
 		GameObject penguin = GameController.getGameController().yellowPenguinHighlight;
 
-		GameObject bg = (GameObject)GameObject.Instantiate(penguin, this.transform.position, this.transform.rotation);
+		GameObject bg = GameObject.Instantiate(penguin, this.transform.position, this.transform.rotation);
 		bg.transform.parent = this.transform;
 
 		Vector3 origScale = bg.transform.localScale*1.1f;

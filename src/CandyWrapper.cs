@@ -31,12 +31,12 @@ public class CandyWrapper : BoxControl, Wrappable {
 		if(explodeType == PooledAsset.PURPLE) {
 			// The purple type draws from a dedicated grape pool entry; every other type is used
 			// directly as the pool key.
-			GameObject newExplosion = (GameObject)AssetPool.getPool().getAsset(PooledAsset.GRAPE_EXPLODE);
+			GameObject newExplosion = AssetPool.getPool().getAsset(PooledAsset.GRAPE_EXPLODE);
 			// Pushed 10 units along z so the effect sits apart from the block in depth.
 			newExplosion.transform.position = transform.position + new Vector3(0, 0, 10);
 			newExplosion.gameObject.SetActive(true);
 		} else {
-			GameObject newExplosion = (GameObject)AssetPool.getPool().getAsset(explodeType);
+			GameObject newExplosion = AssetPool.getPool().getAsset(explodeType);
 			newExplosion.transform.position = transform.position + new Vector3(0, 0, 10);
 			newExplosion.SetActive(true);
 		}

@@ -127,9 +127,9 @@ public class CannonCloudBoss : WalrusBoss, CloudCallable {
 		go.GetComponent<Box>().ignoreRegister = false;
 		GameObject explosion = null;
 		if(left) {
-			explosion = (GameObject)AssetPool.getPool().getAsset(PooledAsset.CANNON_EXPLODE_LEFT);
+			explosion = AssetPool.getPool().getAsset(PooledAsset.CANNON_EXPLODE_LEFT);
 		} else {
-			explosion = (GameObject)AssetPool.getPool().getAsset(PooledAsset.CANNON_EXPLODE_RIGHT);
+			explosion = AssetPool.getPool().getAsset(PooledAsset.CANNON_EXPLODE_RIGHT);
 		}
 		
 		explosion.transform.position = spawnLoc.transform.position;

@@ -50,9 +50,9 @@ public class CannonFire : MonoBehaviour {
 		// Spark runs for the move-in tween plus 3 s before the shot.
 		yield return new WaitForSeconds(moveIn.duration + 3f);
 		spark.SetActive(false);
-		GameObject cannonExInst = Instantiate(cannonExplode, cannonBlastPos.transform.position, cannonExplode.transform.rotation) as GameObject;
+		GameObject cannonExInst = Instantiate(cannonExplode, cannonBlastPos.transform.position, cannonExplode.transform.rotation);
 		cannonExInst.transform.parent = transform.parent.transform;
-		GameObject brick = Instantiate(launchBrick, launchBrickStartPos.transform.position, launchBrick.transform.rotation) as GameObject;
+		GameObject brick = Instantiate(launchBrick, launchBrickStartPos.transform.position, launchBrick.transform.rotation);
 		// Launches the brick up and to the left; it is parented beside the cannon so it shares the
 		// cannon's container.
 		brick.GetComponent<Rigidbody2D>().AddForce(new Vector3(-600f, 300, 0f));

@@ -35,7 +35,7 @@ public class CannonFixedMachine : Machine, MoveEndUpdate {
 		if(anyMovingBubs) {
 			shaker.ResetToBeginning();
 			shaker.PlayForward();
-			GameObject effectInst = Instantiate(chargeUpEffect, transform.position, chargeUpEffect.transform.rotation) as GameObject;
+			GameObject effectInst = Instantiate(chargeUpEffect, transform.position, chargeUpEffect.transform.rotation);
 		}
 		return anyMovingBubs;
 	}
@@ -57,7 +57,7 @@ public class CannonFixedMachine : Machine, MoveEndUpdate {
 		}
 		destroyBox = true;
 		GameController gm = GameController.getGameController();
-		GameObject effectInst = Instantiate(explodeEffect, transform.position, explodeEffect.transform.rotation) as GameObject;
+		GameObject effectInst = Instantiate(explodeEffect, transform.position, explodeEffect.transform.rotation);
 		gm.registerBlockExplode(this.gameObject, false, false, true);
 		gm.runCameraShake();
 		StartCoroutine(collapsePlatform());

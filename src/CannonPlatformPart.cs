@@ -32,7 +32,7 @@ public class CannonPlatformPart : BoxControl {
 		textMesh.text = "";
 		destroyBox = true;
 		GameController gm = GameController.getGameController();
-		GameObject effect = (GameObject)AssetPool.getPool().getAsset(PooledAsset.CANNON_EXPLODE);
+		GameObject effect = AssetPool.getPool().getAsset(PooledAsset.CANNON_EXPLODE);
 		effect.SetActive(true);
 		effect.transform.position = this.transform.position;
 		// Each destroyed platform scores 250 and reports its index.
@@ -63,7 +63,7 @@ public class CannonPlatformPart : BoxControl {
 	public void doPowerupEffect() {
 		cannonScale.ResetToBeginning();
 		cannonScale.PlayForward();
-		GameObject effect = Instantiate(powerupEffect, transform.position, transform.rotation) as GameObject;
+		GameObject effect = Instantiate(powerupEffect, transform.position, transform.rotation);
 	}
 
 	public void attachWalrus(GameObject walrus) {

@@ -115,7 +115,7 @@ public class CardControl : MonoBehaviour {
 	/// </summary>
 	public IEnumerator runCrackInternal() {
 		yield return new WaitForSeconds(1f);
-		GameObject go = Instantiate(brightLight, this.transform.position, brightLight.transform.rotation) as GameObject;
+		GameObject go = Instantiate(brightLight, this.transform.position, brightLight.transform.rotation);
 		lockMechanism.PlayForward();
 		yield return new WaitForSeconds(1f);
 		float time = 1f;

@@ -360,13 +360,13 @@ public class CardManager : MonoBehaviour {
 		hideBigGrid();
 
 		GameObject castCard = currentCard;
-		GameObject cardLaunchObj = (GameObject)Instantiate(getCardLauncher(currentCard.GetComponent<CardControl>().cardType));
+		GameObject cardLaunchObj = Instantiate(getCardLauncher(currentCard.GetComponent<CardControl>().cardType));
 		Debug.Log(currentCard.GetComponent<CardControl>().cardType);
 		//place the card on the board
 		currentCard.GetComponent<CardControl>().moveCard(this);
 
 
-		GameObject backing = (GameObject)Instantiate(alphaBackingTween);
+		GameObject backing = Instantiate(alphaBackingTween);
 		backing.GetComponent<TweenAlpha>().PlayForward();
 
 		gm.canMove = false;

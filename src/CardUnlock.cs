@@ -26,7 +26,7 @@ public class CardUnlock : MonoBehaviour {
 			announceLabel.text = "FIRE CARD UNLOCKED!";
 			GameObject go = fireBurstUnlock;
 			StartCoroutine(addCard(cardManager.fireCard, CardType.FIRE_CARD));
-			GameObject board = (GameObject)Instantiate(go);
+			GameObject board = Instantiate(go);
 			
 			// The effect is stored on GameController, which takes care of it after this point.
 			GameController.getGameController().loopedEffect = board;
@@ -35,7 +35,7 @@ public class CardUnlock : MonoBehaviour {
 			announceLabel.text = "ICE CARD UNLOCKED!";
 			GameObject go = iceBurstUnlock;
 			StartCoroutine(addCard(cardManager.iceCard, CardType.ICE_CARD));
-			GameObject board = (GameObject)Instantiate(go);
+			GameObject board = Instantiate(go);
 			
 			GameController.getGameController().loopedEffect = board;
 
@@ -43,7 +43,7 @@ public class CardUnlock : MonoBehaviour {
 			announceLabel.text = "NATURE CARD UNLOCKED!";
 			GameObject go = natureBurstUnlock;
 			StartCoroutine(addCard(cardManager.natureCard, CardType.NATURE_CARD));
-			GameObject board = (GameObject)Instantiate(go);
+			GameObject board = Instantiate(go);
 			
 			GameController.getGameController().loopedEffect = board;
 
@@ -55,7 +55,7 @@ public class CardUnlock : MonoBehaviour {
 			announceLabel.text = "LIGHTNING CARD UNLOCKED!";
 			GameObject go = lightningBurstUnlock;
 			StartCoroutine(addCard(cardManager.lightningCard, CardType.LIGHTNING_CARD));
-			GameObject board = (GameObject)Instantiate(go);
+			GameObject board = Instantiate(go);
 			
 			GameController.getGameController().loopedEffect = board;
 

@@ -85,7 +85,7 @@ public class DragonFireBubble : BoxControl {
 				//do not destroy your own block
 				continue;
 			}
-			homingInst = Instantiate(homing,transform.position - new Vector3(0,0,2), homing.transform.rotation) as HomingBlockDestroyer;
+			homingInst = Instantiate(homing,transform.position - new Vector3(0,0,2), homing.transform.rotation);
 			homingInst.homeDestroy(blockToBreak, 0);
 			int rnd = Random.Range(0,2);
 			if(rnd==0){

@@ -43,7 +43,7 @@ public class ExtraBallControl : Box {
 		// The new projectile spawns at the pickup position and joins the active list before it is
 		// collected.
 		GameObject go = Instantiate(gameController.getProjectile(projectileType), transform.transform.position, gameController.getProjectile(projectileType).transform.rotation
-		) as GameObject;
+		);
 		
 		gameController.addProjectileToActiveList(projectileType, go);
 		

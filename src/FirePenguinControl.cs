@@ -152,7 +152,7 @@ public class FirePenguinControl : Projectile {
 		gm.moveBackExistingOuter(true);
 		gm.movingExistingAround = false;
 		//parachute penguin
-		GameObject penguin = (GameObject) Instantiate(parachutePenguin, transform.position,
+		GameObject penguin = Instantiate(parachutePenguin, transform.position,
 		                                          parachutePenguin.transform.rotation);
 		TweenPosition tp = penguin.GetComponent<TweenPosition>();
 		tp.from = penguin.transform.position;

@@ -141,7 +141,7 @@ public class JamJar : Machine , MoveEndUpdate {
 
 		newBubble.GetComponent<Box>().ignoreRegister = true;
 
-		GameObject homingEffector = (GameObject) Instantiate(frostHoming, transform.position, frostHoming.transform.rotation);
+		GameObject homingEffector = Instantiate(frostHoming, transform.position, frostHoming.transform.rotation);
 		BubbleHomingEffector bhe = homingEffector.GetComponent<BubbleHomingEffector>();
 		bhe.doHoming(newBubble, 0f, addSplash, PooledAsset.NONE);
 	}

@@ -46,7 +46,7 @@ public class Machine : BoxControl, MoveEndUpdate {
 		if (spawnVal <= 0) {
 			spawnVal = 1;
 		}
-		GameObject bubble = (GameObject)Instantiate(prefab, pos, prefab.transform.rotation);
+		GameObject bubble = Instantiate(prefab, pos, prefab.transform.rotation);
 		if (parent != null) {
 			bubble.transform.parent = parent;
 		}

@@ -25,7 +25,7 @@ public class MatrixNode : MachineNode {
 			Vector3 d = to - from;
 			float angle = Mathf.Atan2(d.y, d.x) * Mathf.Rad2Deg;
 			// The wire prefab is one unit long along x at scale one; it is stretched to the gap.
-			wireInst = (GameObject)Instantiate(wirePref, (from + to) / 2f + new Vector3(0, 0, 0.1f), Quaternion.Euler(0, 0, angle));
+			wireInst = Instantiate(wirePref, (from + to) / 2f + new Vector3(0, 0, 0.1f), Quaternion.Euler(0, 0, angle));
 			Vector3 s = wirePref.transform.localScale;
 			wireInst.transform.localScale = new Vector3(s.x * new Vector2(d.x, d.y).magnitude, s.y, s.z);
 			wireInst.transform.parent = transform;

@@ -28,7 +28,7 @@ public class VanishBlockControl : BoxControl {
 		tweenScale.from = tweenScale.gameObject.transform.localScale;
 		tweenScale.PlayForward ();
 		GetComponent<BoxCollider2D> ().enabled = false;
-		vanishTwinkleInst = Instantiate (vanishTwinkle, transform.position, vanishTwinkle.transform.rotation) as GameObject;
+		vanishTwinkleInst = Instantiate (vanishTwinkle, transform.position, vanishTwinkle.transform.rotation);
 		vanishTwinkleInst.transform.parent = transform;
 		Instantiate (vanishSmoke, transform.position, vanishSmoke.transform.rotation);
 	}

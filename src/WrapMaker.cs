@@ -26,7 +26,7 @@ public class WrapMaker : MonoBehaviour {
 		}
 		BoxControl target = targets[Random.Range(0, targets.Count)];
 		GameObject pref = placeType == WrapperType.RED_WRAPPER ? AssetPool.getPool().redWrapper : AssetPool.getPool().attachedWrapper;
-		GameObject wrapper = (GameObject)Instantiate(pref, target.transform.position - new Vector3(0, 0, 0.1f), pref.transform.rotation);
+		GameObject wrapper = Instantiate(pref, target.transform.position - new Vector3(0, 0, 0.1f), pref.transform.rotation);
 		wrapper.transform.localScale *= gc.sizeMod;
 		wrapper.transform.parent = target.transform;
 		AttachedWrapper aw = wrapper.GetComponent<AttachedWrapper>();
