@@ -151,9 +151,9 @@ public class SealBrickBoss : WalrusBoss, RegisterDestroy
 		if (val == 1 && bubbleVal < 6)
 		{
 			GameController.getGameController().addSingleScore(30000, transform.position, true);
-			GameObject gameObject = Instantiate(speedBonus);
-			gameObject.GetComponent<ScoreText>().setScore("SPEED BONUS!");
-			gameObject.transform.position = new UnityEngine.Vector3(0f, 2f, 5f);
+			GameObject bonusText = Instantiate(speedBonus);
+			bonusText.GetComponent<ScoreText>().setScore("SPEED BONUS!");
+			bonusText.transform.position = new UnityEngine.Vector3(0f, 2f, 5f);
 		}
 		base.ballHit(force);
 	}
@@ -182,8 +182,7 @@ public class SealBrickBoss : WalrusBoss, RegisterDestroy
 		{
 			chosenText = 0;
 		}
-		string cText = angryComments[chosenText];
-		textBox.GetComponentInChildren<TextMeshPro>().text = cText;
+		textBox.GetComponentInChildren<TextMeshPro>().text = angryComments[chosenText];
 		lastChosen = chosenText;
 		yield return new WaitForSeconds(2.5f);
 		textHold = false;
@@ -205,15 +204,14 @@ public class SealBrickBoss : WalrusBoss, RegisterDestroy
 		GameController gameController = GameController.getGameController();
 		for (int i = 0; i < rowstocreate; i++)
 		{
-			GameObject gameObject = null;
-			UnityEngine.Vector3 vector = new UnityEngine.Vector3(gameController.modScreenLeft + gameController.modBrickWidth * i, gameController.modTop + 5f, 9f);
+			UnityEngine.Vector3 spawnPos = new UnityEngine.Vector3(gameController.modScreenLeft + gameController.modBrickWidth * i, gameController.modTop + 5f, 9f);
 			// Every 35th wall bubble is yellow, the rest pink; the count keeps running across
 			// walls, so the first bubble ever is yellow.
-			gameObject = ((bubbleWallBubbleCount % 35 != 0) ? formBubble(vector, null, 1, bubbleVal, 0f, gameController.pinkBlock, miniBoss: false) : formBubble(vector, null, 1, bubbleVal, 0f, gameController.yellowBlock, miniBoss: false));
-			gameObject.GetComponent<BoxControl>().setExplodeScore(100, false);
-			gameController.formMachineBubble(gameObject, 0.2f, true);
-			gameObject.GetComponent<Box>().setTimedMove(wallSpeed);
-			gameObject.GetComponent<Box>().ignoreRegister = false;
+			GameObject bubble = ((bubbleWallBubbleCount % 35 != 0) ? formBubble(spawnPos, null, 1, bubbleVal, 0f, gameController.pinkBlock, miniBoss: false) : formBubble(spawnPos, null, 1, bubbleVal, 0f, gameController.yellowBlock, miniBoss: false));
+			bubble.GetComponent<BoxControl>().setExplodeScore(100, false);
+			gameController.formMachineBubble(bubble, 0.2f, true);
+			bubble.GetComponent<Box>().setTimedMove(wallSpeed);
+			bubble.GetComponent<Box>().ignoreRegister = false;
 			bubbleWallBubbleCount++;
 			wallBubblesCreated++;
 		}
@@ -266,13 +264,13 @@ public class SealBrickBoss : WalrusBoss, RegisterDestroy
 		wallBubblesCreated = 0;
 		for (int i = 0; i < cannonCount; i++)
 		{
-			GameObject gameObject = Instantiate(cannonArmPrefs[i], transform.position, cannonArmPrefs[i].transform.localRotation);
-			cannonArms[i] = gameObject.GetComponentInChildren<OctoLeg>();
+			GameObject arm = Instantiate(cannonArmPrefs[i], transform.position, cannonArmPrefs[i].transform.localRotation);
+			cannonArms[i] = arm.GetComponentInChildren<OctoLeg>();
 			cannonArms[i].octo = this;
 			cannonArms[i].init(legStrength);
-			gameObject.transform.parent = cannonArmParent.transform;
-			gameObject.transform.localPosition = cannonLegPos[i].transform.localPosition;
-			gameObject.transform.localScale = cannonArmPrefs[i].transform.localScale;
+			arm.transform.parent = cannonArmParent.transform;
+			arm.transform.localPosition = cannonLegPos[i].transform.localPosition;
+			arm.transform.localScale = cannonArmPrefs[i].transform.localScale;
 			hoverSpeed = startHoverSpeed;
 			damagedSmoke.SetActive(value: false);
 		}
@@ -305,15 +303,14 @@ public class SealBrickBoss : WalrusBoss, RegisterDestroy
 			modSpeed += rampIncrease;
 			modTimeStart = Time.time;
 		}
-		OctoLeg[] array = cannonArms;
-		foreach (OctoLeg octoLeg in array)
+		foreach (OctoLeg octoLeg in cannonArms)
 		{
 			if (octoLeg != null && !octoLeg.dead)
 			{
-				GameObject gameObject = formBubble(octoLeg.spawnPos.transform.position, null, 1, bubbleVal, 0f, gm.pinkBlock, miniBoss: false);
-				gm.formMachineBubble(gameObject, 0.2f, true);
-				gameObject.GetComponent<Box>().setTimedMove(moveSpeed);
-				gameObject.GetComponent<Box>().ignoreRegister = false;
+				GameObject bubble = formBubble(octoLeg.spawnPos.transform.position, null, 1, bubbleVal, 0f, gm.pinkBlock, miniBoss: false);
+				gm.formMachineBubble(bubble, 0.2f, true);
+				bubble.GetComponent<Box>().setTimedMove(moveSpeed);
+				bubble.GetComponent<Box>().ignoreRegister = false;
 				bubblesSpawned++;
 			}
 		}

@@ -49,23 +49,22 @@ public class SideCannon : MonoBehaviour
 	public void slideIn(int spawnVal, float gravInc, GameController gm)
 	{
 		// The z offset of 9 puts the bubble on the same depth as the boss bubbles.
-		GameObject gameObject = formBubble(spawnPoint.transform.position + new UnityEngine.Vector3(0f, 0f, 9f), transform, xVal, spawnVal, lateralValue, true);
-		gm.addFreeBubble(gameObject);
-		GameObject gameObject2 = null;
-        gameObject2 = AssetPool.getPool().getAsset(left ? PooledAsset.CANNON_EXPLODE_LEFT : PooledAsset.CANNON_EXPLODE_RIGHT);
-        gameObject2.transform.position = spawnPoint.transform.position;
-		gameObject2.gameObject.SetActive(value: true);
-		gameObject.GetComponent<Collider2D>().isTrigger = false;
-		Rigidbody2D rigidbody2D = gameObject.AddComponent<Rigidbody2D>();
-		gameObject.GetComponent<Rigidbody2D>().collisionDetectionMode = CollisionDetectionMode2D.Continuous;
-		gameObject.GetComponent<Rigidbody2D>().interpolation = RigidbodyInterpolation2D.Interpolate;
-		float num = 0f;
+		GameObject bubble = formBubble(spawnPoint.transform.position + new UnityEngine.Vector3(0f, 0f, 9f), transform, xVal, spawnVal, lateralValue, true);
+		gm.addFreeBubble(bubble);
+        GameObject explosion = AssetPool.getPool().getAsset(left ? PooledAsset.CANNON_EXPLODE_LEFT : PooledAsset.CANNON_EXPLODE_RIGHT);
+        explosion.transform.position = spawnPoint.transform.position;
+		explosion.gameObject.SetActive(value: true);
+		bubble.GetComponent<Collider2D>().isTrigger = false;
+		Rigidbody2D rigidbody2D = bubble.AddComponent<Rigidbody2D>();
+		bubble.GetComponent<Rigidbody2D>().collisionDetectionMode = CollisionDetectionMode2D.Continuous;
+		bubble.GetComponent<Rigidbody2D>().interpolation = RigidbodyInterpolation2D.Interpolate;
+		float baseGrav = 0f;
 		if (gm.currentLevel.startGrav == 0f)
 		{
 			// Levels without starting gravity still get a small base gravity of 0.075.
-			num = 0.075f;
+			baseGrav = 0.075f;
 		}
-		rigidbody2D.gravityScale = num + gravInc;
+		rigidbody2D.gravityScale = baseGrav + gravInc;
 		rigidbody2D.mass = 1f;
 		rigidbody2D.sleepMode = RigidbodySleepMode2D.NeverSleep;
 		// Each shot varies between 80% and 110% of acrossSpeed.
@@ -92,18 +91,17 @@ public class SideCannon : MonoBehaviour
 		{
 			spawnVal = 1;
 		}
-		GameObject bubble = null;
-		bubble = Instantiate(genType, genType.transform.localScale, genType.transform.rotation);
+		GameObject bubble = Instantiate(genType, genType.transform.localScale, genType.transform.rotation);
 		bubble.GetComponent<BoxControl>().init(spawnVal, GameController.getGameController());
 		bubble.transform.position = pos;
 		bubble.GetComponent<Box>().setLateralMove(100f);
-		int num = xVal;
+		int column = xVal;
 		int bossVal = 1;
 		// Boss value defaults to 1; an x value of 0 lowers the column to -1, 1 raises the boss
 		// value to 2 and any other value lowers it to 0.
 		if (xVal == 0)
 		{
-			num--;
+			column--;
 		}
 		else if (xVal == 1)
 		{
@@ -113,7 +111,7 @@ public class SideCannon : MonoBehaviour
 		{
 			bossVal--;
 		}
-		GameController.getGameController().addBubble(bubble, num, bossVal);
+		GameController.getGameController().addBubble(bubble, column, bossVal);
 		GameController.getGameController().addBossBubble(bubble);
 		if (slideBubble)
 		{
