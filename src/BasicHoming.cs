@@ -49,5 +49,5 @@ public class BasicHoming : MonoBehaviour {
 		tp.ResetToBeginning();
 	}
 
-	public delegate void HomingDelegate(GameObject go,GameObject st);
+	public delegate void HomingDelegate(GameObject go,GameObject target);
 }

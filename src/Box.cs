@@ -124,9 +124,9 @@ public abstract class Box : MonoBehaviour {
 		}
 
 		if (this.explodeNotify != null) {
-			foreach (Box go in this.explodeNotify) {
-				if (go != null) {
-					go.notify(this.gameObject);
+			foreach (Box box in this.explodeNotify) {
+				if (box != null) {
+					box.notify(this.gameObject);
 				}
 			}
 		}
@@ -152,9 +152,9 @@ public abstract class Box : MonoBehaviour {
 		GameController.getGameController().soundStorage.playSound(this.explodeSoundType);
 
 		if (this.explodeNotify != null) {
-			foreach (Box go in this.explodeNotify) {
-				if (go != null) {
-					go.notify(this.gameObject);
+			foreach (Box box in this.explodeNotify) {
+				if (box != null) {
+					box.notify(this.gameObject);
 				}
 			}
 
@@ -270,13 +270,13 @@ public abstract class Box : MonoBehaviour {
 	
 	public virtual void notify(GameObject go) {}
 
-	public void addToExplodeNotify(Box go) {
+	public void addToExplodeNotify(Box box) {
 		if (this.explodeNotify == null) {
 			this.explodeNotify = new HashSet<Box>();
 		}
 
 		// HashSet ignores repeated registrations, so each box is notified once per explosion.
-		this.explodeNotify.Add(go);
+		this.explodeNotify.Add(box);
 	}
 
 	public void setPenguin(bool val) {

@@ -146,11 +146,11 @@ public class CannonCloudBoss : WalrusBoss, CloudCallable {
 		phys.sleepMode = RigidbodySleepMode2D.NeverSleep;
 		// Sideways push is 80 to 110 percent of walroAcrossSpeed, plus 90 times gravInc to offset
 		// the faster fall from added gravity.
-		float ammo = Random.Range(walroAcrossSpeed * 0.8f, walroAcrossSpeed * 1.1f);
+		float shotSpeed = Random.Range(walroAcrossSpeed * 0.8f, walroAcrossSpeed * 1.1f);
 		if(left) {
-			phys.AddForce(new Vector2(ammo + (90f * gravInc), 0f));
+			phys.AddForce(new Vector2(shotSpeed + (90f * gravInc), 0f));
 		} else {
-			phys.AddForce(new Vector2(-(ammo + (90f * gravInc)), 0f));
+			phys.AddForce(new Vector2(-(shotSpeed + (90f * gravInc)), 0f));
 		}
 		return;
 		

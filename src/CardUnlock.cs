@@ -26,26 +26,26 @@ public class CardUnlock : MonoBehaviour {
 			announceLabel.text = "FIRE CARD UNLOCKED!";
 			GameObject go = fireBurstUnlock;
 			StartCoroutine(addCard(cardManager.fireCard, CardType.FIRE_CARD));
-			GameObject board = Instantiate(go);
+			GameObject burst = Instantiate(go);
 			
 			// The effect is stored on GameController, which takes care of it after this point.
-			GameController.getGameController().loopedEffect = board;
+			GameController.getGameController().loopedEffect = burst;
 			
 		}else if(level==GameData.iceUnlock) {
 			announceLabel.text = "ICE CARD UNLOCKED!";
 			GameObject go = iceBurstUnlock;
 			StartCoroutine(addCard(cardManager.iceCard, CardType.ICE_CARD));
-			GameObject board = Instantiate(go);
+			GameObject burst = Instantiate(go);
 			
-			GameController.getGameController().loopedEffect = board;
+			GameController.getGameController().loopedEffect = burst;
 
 		}else if(level==GameData.natureUnlock) {
 			announceLabel.text = "NATURE CARD UNLOCKED!";
 			GameObject go = natureBurstUnlock;
 			StartCoroutine(addCard(cardManager.natureCard, CardType.NATURE_CARD));
-			GameObject board = Instantiate(go);
+			GameObject burst = Instantiate(go);
 			
-			GameController.getGameController().loopedEffect = board;
+			GameController.getGameController().loopedEffect = burst;
 
 		}else if(level==GameData.heartUnlock) {
 			announceLabel.text = "HEART CARD UNLOCKED!";
@@ -55,9 +55,9 @@ public class CardUnlock : MonoBehaviour {
 			announceLabel.text = "LIGHTNING CARD UNLOCKED!";
 			GameObject go = lightningBurstUnlock;
 			StartCoroutine(addCard(cardManager.lightningCard, CardType.LIGHTNING_CARD));
-			GameObject board = Instantiate(go);
+			GameObject burst = Instantiate(go);
 			
-			GameController.getGameController().loopedEffect = board;
+			GameController.getGameController().loopedEffect = burst;
 
 		}else {
 			return;

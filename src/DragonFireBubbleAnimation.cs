@@ -18,7 +18,7 @@ public class DragonFireBubbleAnimation : TutAnimation {
 	public Vector3 startPos;
 	public GameObject fireExplode;
 	public GameObject panel;
-	private Vector3 ypOp;
+	private Vector3 yellowOrigPos;
 	public Vector3 yellowOrigScale;
 
 	private Vector3 addPenguinOrigPos;

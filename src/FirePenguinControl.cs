@@ -125,9 +125,9 @@ public class FirePenguinControl : Projectile {
 		// most.
 		for(int i = -1;i<2;i++){
 			for(int j = -1;j<2;j++){
-				GameObject temp = checkVal(bX + i, bY + j, boxLocs);
-				if(temp != null){
-					suckedIn.Add(temp);
+				GameObject cellBox = checkVal(bX + i, bY + j, boxLocs);
+				if(cellBox != null){
+					suckedIn.Add(cellBox);
 				}
 			}
 		}

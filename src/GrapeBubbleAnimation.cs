@@ -16,7 +16,7 @@ public class GrapeBubbleAnimation : TutAnimation
     public Vector3 startPos;
     public GameObject fireExplode;
     public GameObject panel;
-    Vector3 ypOp;
+    Vector3 yellowOrigPos;
     public Vector3 yellowOrigScale;
     Vector3 addPenguinOrigPos;
     public float texOffset = 0;

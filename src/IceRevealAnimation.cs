@@ -28,7 +28,7 @@ public class IceRevealAnimation : TutAnimation
 	public Vector3 startPos;
 	public GameObject fireExplode;
     public GameObject panel;
-	Vector3 ypOp;
+	Vector3 yellowOrigPos;
     public Vector3 yellowOrigScale;
 
     public float texOffset;
@@ -63,7 +63,7 @@ public class IceRevealAnimation : TutAnimation
 	{
         // Start positions are captured once, before the loop, so every pass can restore them.
         origPenguinPos = penguin.transform.localPosition;
-        ypOp = yellowPeng.transform.localPosition;
+        yellowOrigPos = yellowPeng.transform.localPosition;
         yellowOrigScale = yellowPeng.transform.localScale;
 
         StartCoroutine(runAnimation());
@@ -83,7 +83,7 @@ public class IceRevealAnimation : TutAnimation
             leftSpin.SetActive(true);
             rightSpin.SetActive(false);
             topSpin.SetActive(false);
-            yellowPeng.transform.localPosition = ypOp;
+            yellowPeng.transform.localPosition = yellowOrigPos;
             yellowPeng.transform.localScale = yellowOrigScale;
             yellowPeng.GetComponent<UITexture>().enabled = true;
             penguin.transform.localPosition = origPenguinPos;
@@ -148,7 +148,7 @@ public class IceRevealAnimation : TutAnimation
 
             // Hidden and put back at its origin, so the next pass starts from the original pose.
             yellowPeng.GetComponent<UITexture>().enabled = false;
-            yellowPeng.transform.localPosition = ypOp;
+            yellowPeng.transform.localPosition = yellowOrigPos;
             yellowPeng.transform.localScale = yellowOrigScale;
             counterText.text = "1/1";
             yield return new WaitForSeconds(1.2f);

@@ -29,7 +29,7 @@ public class JamMachineAnimation : TutAnimation {
 	
 	public GameObject panel;
 	
-	Vector3 ypOp;
+	Vector3 yellowOrigPos;
 
 	public Vector3 yellowOrigScale;
 

@@ -154,10 +154,10 @@ public abstract class MachineNode : MonoBehaviour {
     /// Pushes the core down through connectedNodes recursively; there is no visited check, so it
     /// relies on the links containing no cycle.
     /// </summary>
-    private void registerCoreFound(MachineCore go) {
-        rootNode = go;
+    private void registerCoreFound(MachineCore foundCore) {
+        rootNode = foundCore;
         for(int i = 0; i < connectedNodes.Count; i++) {
-            connectedNodes[i].registerCoreFound(go);
+            connectedNodes[i].registerCoreFound(foundCore);
         }
     }
 

@@ -80,7 +80,7 @@ public class RocketPenguin : MonoBehaviour {
 			return;
 		}
 		
-		GameObject[,] gms = gm.getBoxLocs();
+		GameObject[,] boxLocs = gm.getBoxLocs();
 		
 		hXLoc = -1;
 		hYLoc = -1;
@@ -90,11 +90,11 @@ public class RocketPenguin : MonoBehaviour {
 		if (startX < 0) {
 			startX = 0;
 		}
-		for (int i = startX; i < gms.GetLength(0); i++) {
+		for (int i = startX; i < boxLocs.GetLength(0); i++) {
 			List<Vector2> subStack = new List<Vector2>();
 			bool allFull = true;
 
-			for (int j = 0; j < gms.GetLength(1); j++) {
+			for (int j = 0; j < boxLocs.GetLength(1); j++) {
 				if (i >= (int)setRange.y) {
 					string[,] lev = GameController.getGameController().levelArray;
 					// i >= hXLoc always holds because rows only increase, so the last free cell
@@ -108,7 +108,7 @@ public class RocketPenguin : MonoBehaviour {
 						allFull = false;
 					}
 				} else {
-					if (gms[i, j] == null && i >= hXLoc) {
+					if (boxLocs[i, j] == null && i >= hXLoc) {
 						hXLoc = i;
 						hYLoc = j;
 						
