@@ -34,8 +34,7 @@ public class Blink : MonoBehaviour {
 				}
 				yield return null;
 			}
-			float wait=Random.Range(minWait,maxWait);
-			yield return new WaitForSeconds(wait);
+			yield return new WaitForSeconds(Random.Range(minWait,maxWait));
 		}
 	}
 }

@@ -285,10 +285,8 @@ public abstract class Box : MonoBehaviour {
 		GameObject bg = GameObject.Instantiate(penguin, this.transform.position, this.transform.rotation);
 		bg.transform.parent = this.transform;
 
-		Vector3 origScale = bg.transform.localScale*1.1f;
-
 		//scale for second.
-		TweenScale tw = TweenScale.Begin(bg, 1.0f, origScale);
+		TweenScale tw = TweenScale.Begin(bg, 1.0f, bg.transform.localScale*1.1f);
 		tw.style = UITweener.Style.PingPong;
 
 		this.yellowPenguin = val;

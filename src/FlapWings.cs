@@ -22,8 +22,7 @@ public class FlapWings : MonoBehaviour {
 			leftArm.PlayForward();
 			rightArm.ResetToBeginning();
 			rightArm.PlayForward();
-			float flapWait = Random.Range(minWait, maxWait);
-			yield return new WaitForSeconds(flapWait);
+			yield return new WaitForSeconds(Random.Range(minWait, maxWait));
 		}
 	}
 }
