@@ -118,15 +118,15 @@ public abstract class Box : MonoBehaviour {
 	/// </summary>
 	public void lossExplode(int count) {
 		if (count % 2 == 0) {
-			GameObject puff = (GameObject)GameObject.Instantiate(AssetPool.getPool().lossSmoke,
+			GameObject puff = GameObject.Instantiate(AssetPool.getPool().lossSmoke,
 			                                                     this.transform.position + new Vector3(0, 0, 8),
 			                                                     this.transform.rotation);
 		}
 
 		if (this.explodeNotify != null) {
-			foreach (Box go in this.explodeNotify) {
-				if (go != null) {
-					go.notify(this.gameObject);
+			foreach (Box box in this.explodeNotify) {
+				if (box != null) {
+					box.notify(this.gameObject);
 				}
 			}
 		}
@@ -152,9 +152,9 @@ public abstract class Box : MonoBehaviour {
 		GameController.getGameController().soundStorage.playSound(this.explodeSoundType);
 
 		if (this.explodeNotify != null) {
-			foreach (Box go in this.explodeNotify) {
-				if (go != null) {
-					go.notify(this.gameObject);
+			foreach (Box box in this.explodeNotify) {
+				if (box != null) {
+					box.notify(this.gameObject);
 				}
 			}
 
@@ -270,25 +270,23 @@ public abstract class Box : MonoBehaviour {
 	
 	public virtual void notify(GameObject go) {}
 
-	public void addToExplodeNotify(Box go) {
+	public void addToExplodeNotify(Box box) {
 		if (this.explodeNotify == null) {
 			this.explodeNotify = new HashSet<Box>();
 		}
 
 		// HashSet ignores repeated registrations, so each box is notified once per explosion.
-		this.explodeNotify.Add(go);
+		this.explodeNotify.Add(box);
 	}
 
 	public void setPenguin(bool val) {
 		GameObject penguin = GameController.getGameController().yellowPenguinHighlight;
 
-		GameObject bg = (GameObject)GameObject.Instantiate(penguin, this.transform.position, this.transform.rotation);
+		GameObject bg = GameObject.Instantiate(penguin, this.transform.position, this.transform.rotation);
 		bg.transform.parent = this.transform;
 
-		Vector3 origScale = bg.transform.localScale*1.1f;
-
 		//scale for second.
-		TweenScale tw = TweenScale.Begin(bg, 1.0f, origScale);
+		TweenScale tw = TweenScale.Begin(bg, 1.0f, bg.transform.localScale*1.1f);
 		tw.style = UITweener.Style.PingPong;
 
 		this.yellowPenguin = val;
