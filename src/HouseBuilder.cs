@@ -322,7 +322,7 @@ public class HouseBuilder : MonoBehaviour, HandleInput, InputLockable {
     /// </summary>
     private GameObject makeStructure(BuildingGroup bg, int index, bool onStart = false, bool friendPlace = false, bool addBonusStar = false, int starVal = 1, string friendId = null, FriendItem fi = null) {
         GameObject groupObj = getGroup(bg).group[index];
-        GameObject go = (GameObject)Instantiate(groupObj);
+        GameObject go = Instantiate(groupObj);
         if (!friendPlace && PlayerPrefs.HasKey(bg.ToString() + "_StarActive")) {
             createRewardStar(bg, index, go);
         }
@@ -351,8 +351,7 @@ public class HouseBuilder : MonoBehaviour, HandleInput, InputLockable {
     /// MarkerControl.init receives the saved start time, or "notpurchased" for an open spot.
     /// </summary>
     private GameObject makeMarker(BuildingGroup bg, int index, string time, bool purchased) {
-        GameObject mObj = (GameObject)getMarker(bg);
-        GameObject go = (GameObject)Instantiate(mObj);
+        GameObject go = Instantiate(getMarker(bg));
         go.GetComponent<MarkerControl>().init(time, bg, index, this, purchased);
         originalPlayerStructures.Add(go);
         return go;
@@ -497,7 +496,7 @@ public class HouseBuilder : MonoBehaviour, HandleInput, InputLockable {
     /// tutorial and is left out by addAllTutVals.
     /// </summary>
     private void createRewardStar(BuildingGroup bg, int index, GameObject targ) {
-        GameObject star = (GameObject)Instantiate(starFairy, getGroup(bg).group[index].transform.position, starFairy.transform.rotation);
+        GameObject star = Instantiate(starFairy, getGroup(bg).group[index].transform.position, starFairy.transform.rotation);
         star.GetComponent<RewardFairy>().init(bg, targ, 1, null);
         originalPlayerStructures.Add(star);
         setPrefs(bg.ToString() + "_StarActive", "true");
@@ -511,11 +510,11 @@ public class HouseBuilder : MonoBehaviour, HandleInput, InputLockable {
     private void createBonusFriendStar(BuildingGroup bg, GameObject targ, FriendItem fi, int starVal, bool you = false) {
         GameObject star = null;
         if (starVal == 3) {
-            star = (GameObject)Instantiate(diamondFriendStar, getGroup(bg).group[0].transform.position, bonusFriendStar.transform.rotation);
+            star = Instantiate(diamondFriendStar, getGroup(bg).group[0].transform.position, bonusFriendStar.transform.rotation);
         } else if(starVal == 2) {
-            star = (GameObject)Instantiate(rareFriendStar, getGroup(bg).group[0].transform.position, bonusFriendStar.transform.rotation);
+            star = Instantiate(rareFriendStar, getGroup(bg).group[0].transform.position, bonusFriendStar.transform.rotation);
         } else {
-            star = (GameObject)Instantiate(bonusFriendStar, getGroup(bg).group[0].transform.position, bonusFriendStar.transform.rotation);
+            star = Instantiate(bonusFriendStar, getGroup(bg).group[0].transform.position, bonusFriendStar.transform.rotation);
         }
         star.GetComponent<RewardFairy>().init(bg, targ, starVal, fi);
         if(!you) {
@@ -924,8 +923,7 @@ public class HouseBuilder : MonoBehaviour, HandleInput, InputLockable {
             go = Resources.Load("HB/Entrance") as GameObject;
         } 
         if(go != null) {
-            BuildGroupContainer bgc = go.GetComponent<BuildGroupContainer>();
-            return bgc;
+            return go.GetComponent<BuildGroupContainer>();
         }
         Debug.LogError("No asset assigned to building group");
         return null;
@@ -1370,7 +1368,7 @@ public class HouseBuilder : MonoBehaviour, HandleInput, InputLockable {
             friendItem.sparkles.SetActive(false);
         }
         facebookPanel.removeIDFromBonusStars(friendId);
-        GameData.getGameData().logPurchase("Reward Star", "Star Caught", "" + val, (int)val);
+        GameData.getGameData().logPurchase("Reward Star", "Star Caught", "" + val, val);
         setCanBuyCountPrefs();
     }
 
