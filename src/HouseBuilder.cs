@@ -268,15 +268,15 @@ public class HouseBuilder : MonoBehaviour, HandleInput, InputLockable {
     /// Keeps the marker whose build started first. Convert.ToInt64 throws on a value that is not
     /// numeric.
     /// </summary>
-    private void checkTime(string toCheck, GameObject testObj) {
+    private void checkTime(string toCheck, GameObject marker) {
         long tickVal = Convert.ToInt64(toCheck);
         DateTime dt = new DateTime(tickVal);
         if(initCBMarker == null) {
             initCBStartedTime = dt;
-            initCBMarker = testObj;
+            initCBMarker = marker;
         } else if(dt < initCBStartedTime) {
             initCBStartedTime = dt;
-            initCBMarker = testObj;
+            initCBMarker = marker;
         }
     }
 
@@ -641,9 +641,9 @@ public class HouseBuilder : MonoBehaviour, HandleInput, InputLockable {
     /// notification still lets the build proceed.
     /// </summary>
     public void addBuildingMarkerToPrefs(BuildingGroup bg, int index, DateTime dateFinished) {
-        String challengeStarted = "" + DateTime.Now.Ticks;
+        String buildStarted = "" + DateTime.Now.Ticks;
         
-        setPrefs(bg + "_" + index + "_cb_marker", challengeStarted);
+        setPrefs(bg + "_" + index + "_cb_marker", buildStarted);
         PlayerPrefs.SetString(FINISHED_BUILDING_CUR, "" + dateFinished.Ticks);
         try {
             if (bg != BuildingGroup.BASE && bg != BuildingGroup.EXTENSION && bg != BuildingGroup.FENCE) {
@@ -1167,21 +1167,21 @@ public class HouseBuilder : MonoBehaviour, HandleInput, InputLockable {
     }
 
     /// <summary>
-    /// Returns false if the switch is refused. testLeft is true when the chosen friend sits to the
+    /// Returns false if the switch is refused. left is true when the chosen friend sits to the
     /// right of the current one, and it sets the camera slide direction.
     /// </summary>
     public bool goToFriendHouse(Dictionary<string, string> vals, FriendItem fi) {
         if (panelActive || !allowFriendClicks) return false;
         if (shifting || fi == currentFriend) return false;
-        bool testLeft = false;
+        bool left = false;
         if(currentFriend != null) {
             currentFriend.sizeShift();
             if(fi.gameObject.transform.localPosition.x > currentFriend.transform.localPosition.x) {
-                testLeft = true;
+                left = true;
             }
         } 
         currentFriend = fi;
-        StartCoroutine(runMoveToHouse(vals, testLeft, fi.you, fi));
+        StartCoroutine(runMoveToHouse(vals, left, fi.you, fi));
         return true;
     }
     public bool shifting = false;
@@ -1307,24 +1307,24 @@ public class HouseBuilder : MonoBehaviour, HandleInput, InputLockable {
     public void goBackToYourHouse() {
         youFriendItem = facebookPanel.youItem;
         if (panelActive) return;
-        bool testVal = false;
+        bool left = false;
         if(currentFriend != null) {
             currentFriend.sizeShift();
         }
         if (youFriendItem != null && currentFriend != null) {
             //Determine direction of shift
             if (youFriendItem.gameObject.transform.localPosition.x > currentFriend.transform.localPosition.x) {
-                testVal = true;
+                left = true;
             }
         } else {
-            testVal = true;
+            left = true;
         }
         currentFriend = youFriendItem;
         if(currentFriend != null) {
             youFriendItem.sizeShift();
         }
 
-        StartCoroutine(runMoveToHouse(null, testVal, true, null));
+        StartCoroutine(runMoveToHouse(null, left, true, null));
     }
     #region Tut Methods
     public bool fbLoaded = false;
