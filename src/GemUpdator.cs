@@ -52,7 +52,7 @@ public class GemUpdator : MonoBehaviour
 
     IEnumerator bounce()
     {
-        GameObject gBurst = Instantiate(gemBurst, ts.gameObject.transform.position, gemBurst.transform.rotation) as GameObject;
+        GameObject gBurst = Instantiate(gemBurst, ts.gameObject.transform.position, gemBurst.transform.rotation);
         while (bouncing)
         {
             ts.ResetToBeginning();

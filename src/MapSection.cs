@@ -78,7 +78,7 @@ public class MapSection : MonoBehaviour
 			int lev = first + i;
 			float side = (i % 2 == 0) ? -1f : 1f;
 
-			GameObject go = (GameObject)Instantiate (platformPrefab);
+			GameObject go = Instantiate (platformPrefab);
 			go.transform.parent = transform;
 			go.transform.position = new Vector3 (bounds.center.x + side * platformLevels.xOffset, bounds.min.y + step * (i + 0.5f), transform.position.z - 0.5f);
 

@@ -500,7 +500,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 
 		yield return new WaitForSeconds (0.4f);
 
-		GameObject nle = (GameObject)Instantiate (newLevelExplode);
+		GameObject nle = Instantiate (newLevelExplode);
 		nle.transform.parent = mainPlatform.transform;
 		nle.transform.localPosition = Vector3.zero + new Vector3 (0, 0, 2f);
 
@@ -1231,7 +1231,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 		int totalCount = gs;
 
 		if (gameData.homeAreaUnlocked ()) {
-			bubbleChargeInst = (GameObject)Instantiate (bubbleCharge);
+			bubbleChargeInst = Instantiate (bubbleCharge);
 		}
 
 		PlatformInfo pi = giveStarMarker.GetComponent <PlatformInfo> ();
@@ -1242,7 +1242,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 		float startPos = -2;
 
 		while (inc < starsToGive + currentStars) {
-			GameObject sps = (GameObject)Instantiate (slamStar);
+			GameObject sps = Instantiate (slamStar);
 			sps.transform.position = new Vector3 (startPos + inc, 10f, 9f);
 			sps.transform.parent = targets [inc].transform;
 			StartCoroutine (sps.GetComponent <BasicHoming> ().runHoming (sps.transform.position, Vector3.zero, Vector3.zero, 1f, destroyAndAddStarPower, targets [inc], 2.6f));
@@ -1302,7 +1302,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 		}
 
 
-		GameObject se = (GameObject)Instantiate (starEnergy);
+		GameObject se = Instantiate (starEnergy);
 		if (se == null)
 			Debug.Log ("Star energy inst null...");
 
@@ -1343,7 +1343,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 		gameData.setStarPower (starPower);
 
 		homeButtonStarPower.text = "" + gameData.getStarPowerCount ();
-		htInst = ((GameObject)Instantiate (homeTutorial)).GetComponent <HBTutorial> ();
+		htInst = Instantiate (homeTutorial).GetComponent <HBTutorial> ();
 		htInst.init (this);
 
 
@@ -1358,7 +1358,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 		overridePause = true;
 
 		homeButtonStarPower.text = "" + gameData.getStarPowerCount ();
-		htInst = ((GameObject)Instantiate (secondaryTutorial)).GetComponent <HBTutorial> ();
+		htInst = Instantiate (secondaryTutorial).GetComponent <HBTutorial> ();
 		htInst.init (this);
 
 
@@ -1398,7 +1398,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 		GameObject toInst = maxLevelTutorial;
 		GameData.getGameData ().setToNewLevel (false);
 
-		htInst = ((GameObject)Instantiate (toInst)).GetComponent <HBTutorial> ();
+		htInst = Instantiate (toInst).GetComponent <HBTutorial> ();
 		htInst.init (this);
 
 		while (htInst != null && pauseInput) {
@@ -1421,7 +1421,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 		PlayerPrefs.SetString (setString, "true");
 		setPauseInput (true);
 		overridePause = true;
-		htInst = ((GameObject)Instantiate (toInst)).GetComponent <HBTutorial> ();
+		htInst = Instantiate (toInst).GetComponent <HBTutorial> ();
 		htInst.init (this);
 
 		EventDelegate ed = new EventDelegate (() => {
@@ -1526,7 +1526,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 		// Section files are numbered from 1, so index 0 loads MapSection1.
 		index++;
 		GameObject loadedAsset = Resources.Load ("MapSections/MapSection" + index) as GameObject;
-		GameObject loadedMap = (GameObject)Instantiate (loadedAsset);
+		GameObject loadedMap = Instantiate (loadedAsset);
 		loadedMap.transform.position = pos;
 		checkOpenDoor (loadedMap);
 		instantiatedMapSections.Add (loadedMap.GetComponent <MapSection> ());

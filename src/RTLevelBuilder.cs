@@ -90,7 +90,7 @@ public class RTLevelBuilder : MonoBehaviour {
 		if (testPlanePrefab == null || go == null || go.GetComponent<Box>() == null) {
 			return;
 		}
-		GameObject plane = (GameObject)Instantiate(testPlanePrefab, go.transform.position + new Vector3(0, 0, -1), testPlanePrefab.transform.rotation);
+		GameObject plane = Instantiate(testPlanePrefab, go.transform.position + new Vector3(0, 0, -1), testPlanePrefab.transform.rotation);
 		plane.transform.parent = go.transform;
 		TestPlane tp = plane.GetComponent<TestPlane>();
 		tp.attach(go.GetComponent<Box>());
@@ -104,7 +104,7 @@ public class RTLevelBuilder : MonoBehaviour {
 		if (testPlanePrefab == null) {
 			return null;
 		}
-		GameObject plane = (GameObject)Instantiate(testPlanePrefab);
+		GameObject plane = Instantiate(testPlanePrefab);
 		TestPlane tp = plane.GetComponent<TestPlane>();
 		tp.setCell(i, j);
 		tp.showCode(string.Empty);
