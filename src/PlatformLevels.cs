@@ -209,7 +209,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 		gdLevel = gameData.getCurrentLevel ();
 		// From level 160 on, topSpacing lets the top section scroll 1.05 units further before the
 		// upper clamp in LateUpdate applies; below 160 the limit is 0.5 units lower.
-		if (gdLevel >= 160) {
+		if (gdLevel >= GameData.MAX_LEVEL) {
 			topSpacing = 1.05f;
 		} else {
 			topSpacing = -0.5f;
@@ -217,7 +217,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 
 		// At level 160 or above the map centres on the level before, so mainPlatList is indexed
 		// one lower.
-		if (curLevel >= 160)
+		if (curLevel >= GameData.MAX_LEVEL)
 			curLevel--;
 
 		int sectionIndex = getSectionIndex (curLevel);
@@ -1393,7 +1393,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 
 		GameData.getGameData ().giveStarPower (200);
 
-		PlayerPrefs.SetString (160 + "TutorialDone", "true");
+		PlayerPrefs.SetString (GameData.MAX_LEVEL + "TutorialDone", "true");
 
 		GameObject toInst = maxLevelTutorial;
 		GameData.getGameData ().setToNewLevel (false);
@@ -1508,7 +1508,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 
 	public void buyLife ()
 	{
-		gameData.spendGems (14); 
+		gameData.spendGems (GameData.LIVES_COST); 
 
 		gameData.RefillLives ();
 		showPurchaseCompletePanel ();
