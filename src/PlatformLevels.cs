@@ -840,11 +840,11 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 		checkingIfCanOpen = false;
 	}
 
-	private void createNoConnectionPanel (EventDelegate ovrride)
+	private void createNoConnectionPanel (EventDelegate onCloseOverride)
 	{
 		noConnectionPanelInst = Utils.AddUIChildToParent (uiRoot, noConnectionPanel);
-		if (ovrride != null) {
-			noConnectionPanelInst.GetComponent <Panel> ().closeOverride = ovrride;
+		if (onCloseOverride != null) {
+			noConnectionPanelInst.GetComponent <Panel> ().closeOverride = onCloseOverride;
 
 			// The purchaser's failure text replaces the label only when a close override was
 			// given.
@@ -1460,7 +1460,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 
 	#region HandleInput implementation
 
-	public void setLockInput (bool val, bool v = true)
+	public void setLockInput (bool val, bool overrideException = true)
 	{
 		setPauseInput (val);
 	}
