@@ -34,9 +34,7 @@ public class InteractData : MonoBehaviour
 	/// </summary>
 	public virtual void init(bool secondary = false)
 	{
-		GameObject uiR = GameController.getGameController().UIRoot;
-		GameObject ipr = GameController.getGameController().previewBase;
-		GameObject prev = NGUITools.AddChild(uiR,ipr);
+		GameObject prev = NGUITools.AddChild(GameController.getGameController().UIRoot,GameController.getGameController().previewBase);
         if(cardPreview)
         {
             prev.GetComponent<InteractPreview>().runCardPreview(this);
