@@ -62,25 +62,25 @@ public class BaseMoodChanger : MonoBehaviour {
 			val/=20;
 			//Fade the alpha'ed emitters
 			for(int i=0;i<alphaPts.Length;i++){
-				Color cTxfill=alphaPts[i].startColor;
+				Color col=alphaPts[i].startColor;
 				// Emitters fade in while tree and top snow fade out as val rises.
-				alphaPts[i].startColor=new Color(cTxfill.r,cTxfill.g,cTxfill.b,val);
+				alphaPts[i].startColor=new Color(col.r,col.g,col.b,val);
 			}
 			
 			//Snow On Trees
 			for(int i=0;i<treeSnow.Length;i++){
-				Color cTxfill=treeSnow[i].color;
-				treeSnow[i].color=new Color(cTxfill.r,cTxfill.g,cTxfill.b,1-val);
+				Color col=treeSnow[i].color;
+				treeSnow[i].color=new Color(col.r,col.g,col.b,1-val);
 			}
 			
 			//Snow At The Top
 			for(int i=0;i<snow.Length;i++){
-				ParticleSystem.EmissionModule emision=snow[i].emission;
+				ParticleSystem.EmissionModule emission=snow[i].emission;
 
-				emision.enabled=true;
+				emission.enabled=true;
 
-				Color cTxfill=snow[i].startColor;
-				snow[i].startColor=new Color(cTxfill.r,cTxfill.g,cTxfill.b,1-val);
+				Color col=snow[i].startColor;
+				snow[i].startColor=new Color(col.r,col.g,col.b,1-val);
 			}
 
 			//Clouds
@@ -111,12 +111,12 @@ public class BaseMoodChanger : MonoBehaviour {
 			ParticleSystem.EmissionModule em=rain.emission;
 			em.enabled=true;
 			for(int i=0;i<snow.Length;i++){
-				ParticleSystem.EmissionModule emision=snow[i].emission;
-				emision.enabled=false;
+				ParticleSystem.EmissionModule emission=snow[i].emission;
+				emission.enabled=false;
 			}
 			for(int i=0;i<sparkles.Length;i++){
-				ParticleSystem.EmissionModule enis=sparkles[i].emission;
-				enis.enabled=false;
+				ParticleSystem.EmissionModule emission=sparkles[i].emission;
+				emission.enabled=false;
 			}
 			val/=20;
 			//Do for mountains
@@ -160,8 +160,8 @@ public class BaseMoodChanger : MonoBehaviour {
 			}
 
 			for(int i=0;i<sparkles.Length;i++){
-				ParticleSystem.EmissionModule enis=sparkles[i].emission;
-				enis.enabled=true;
+				ParticleSystem.EmissionModule emission=sparkles[i].emission;
+				emission.enabled=true;
 			}
 		}
 	}
