@@ -162,18 +162,18 @@ public class LevelGenerator : MonoBehaviour
                     lg.setStringInit (val);
                     nodeCount++;
                 } else {
-                    string intVal = string.Empty;
+                    string code = string.Empty;
                     // Everything before the first '@' is the code, and the rest is parsed as the
                     // value. Example: "C3@12" gives code "C3" and value 12. A non-ice string with
                     // no '@' runs past the end and throws.
                     while (val [startindex] != '@') {
-                        intVal += val [startindex];
+                        code += val [startindex];
                         startindex++;
                     }
                     startindex++;
-                    int indexVal = int.Parse (val.Substring (startindex));
-                    lg.setStringInit (getBaseName (intVal));
-                    lg.setVal (indexVal);
+                    int value = int.Parse (val.Substring (startindex));
+                    lg.setStringInit (getBaseName (code));
+                    lg.setVal (value);
                     nodeCount++;
                 }
             }
