@@ -209,7 +209,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 		gdLevel = gameData.getCurrentLevel ();
 		// From level 160 on, topSpacing lets the top section scroll 1.05 units further before the
 		// upper clamp in LateUpdate applies; below 160 the limit is 0.5 units lower.
-		if (gdLevel >= 160) {
+		if (gdLevel >= GameData.MAX_LEVEL) {
 			topSpacing = 1.05f;
 		} else {
 			topSpacing = -0.5f;
@@ -217,7 +217,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 
 		// At level 160 or above the map centres on the level before, so mainPlatList is indexed
 		// one lower.
-		if (curLevel >= 160)
+		if (curLevel >= GameData.MAX_LEVEL)
 			curLevel--;
 
 		int sectionIndex = getSectionIndex (curLevel);
@@ -500,7 +500,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 
 		yield return new WaitForSeconds (0.4f);
 
-		GameObject nle = (GameObject)Instantiate (newLevelExplode);
+		GameObject nle = Instantiate (newLevelExplode);
 		nle.transform.parent = mainPlatform.transform;
 		nle.transform.localPosition = Vector3.zero + new Vector3 (0, 0, 2f);
 
@@ -840,11 +840,11 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 		checkingIfCanOpen = false;
 	}
 
-	private void createNoConnectionPanel (EventDelegate ovrride)
+	private void createNoConnectionPanel (EventDelegate onCloseOverride)
 	{
 		noConnectionPanelInst = Utils.AddUIChildToParent (uiRoot, noConnectionPanel);
-		if (ovrride != null) {
-			noConnectionPanelInst.GetComponent <Panel> ().closeOverride = ovrride;
+		if (onCloseOverride != null) {
+			noConnectionPanelInst.GetComponent <Panel> ().closeOverride = onCloseOverride;
 
 			// The purchaser's failure text replaces the label only when a close override was
 			// given.
@@ -1231,7 +1231,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 		int totalCount = gs;
 
 		if (gameData.homeAreaUnlocked ()) {
-			bubbleChargeInst = (GameObject)Instantiate (bubbleCharge);
+			bubbleChargeInst = Instantiate (bubbleCharge);
 		}
 
 		PlatformInfo pi = giveStarMarker.GetComponent <PlatformInfo> ();
@@ -1242,7 +1242,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 		float startPos = -2;
 
 		while (inc < starsToGive + currentStars) {
-			GameObject sps = (GameObject)Instantiate (slamStar);
+			GameObject sps = Instantiate (slamStar);
 			sps.transform.position = new Vector3 (startPos + inc, 10f, 9f);
 			sps.transform.parent = targets [inc].transform;
 			StartCoroutine (sps.GetComponent <BasicHoming> ().runHoming (sps.transform.position, Vector3.zero, Vector3.zero, 1f, destroyAndAddStarPower, targets [inc], 2.6f));
@@ -1302,7 +1302,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 		}
 
 
-		GameObject se = (GameObject)Instantiate (starEnergy);
+		GameObject se = Instantiate (starEnergy);
 		if (se == null)
 			Debug.Log ("Star energy inst null...");
 
@@ -1343,7 +1343,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 		gameData.setStarPower (starPower);
 
 		homeButtonStarPower.text = "" + gameData.getStarPowerCount ();
-		htInst = ((GameObject)Instantiate (homeTutorial)).GetComponent <HBTutorial> ();
+		htInst = Instantiate (homeTutorial).GetComponent <HBTutorial> ();
 		htInst.init (this);
 
 
@@ -1358,7 +1358,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 		overridePause = true;
 
 		homeButtonStarPower.text = "" + gameData.getStarPowerCount ();
-		htInst = ((GameObject)Instantiate (secondaryTutorial)).GetComponent <HBTutorial> ();
+		htInst = Instantiate (secondaryTutorial).GetComponent <HBTutorial> ();
 		htInst.init (this);
 
 
@@ -1393,12 +1393,12 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 
 		GameData.getGameData ().giveStarPower (200);
 
-		PlayerPrefs.SetString (160 + "TutorialDone", "true");
+		PlayerPrefs.SetString (GameData.MAX_LEVEL + "TutorialDone", "true");
 
 		GameObject toInst = maxLevelTutorial;
 		GameData.getGameData ().setToNewLevel (false);
 
-		htInst = ((GameObject)Instantiate (toInst)).GetComponent <HBTutorial> ();
+		htInst = Instantiate (toInst).GetComponent <HBTutorial> ();
 		htInst.init (this);
 
 		while (htInst != null && pauseInput) {
@@ -1421,7 +1421,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 		PlayerPrefs.SetString (setString, "true");
 		setPauseInput (true);
 		overridePause = true;
-		htInst = ((GameObject)Instantiate (toInst)).GetComponent <HBTutorial> ();
+		htInst = Instantiate (toInst).GetComponent <HBTutorial> ();
 		htInst.init (this);
 
 		EventDelegate ed = new EventDelegate (() => {
@@ -1460,7 +1460,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 
 	#region HandleInput implementation
 
-	public void setLockInput (bool val, bool v = true)
+	public void setLockInput (bool val, bool overrideException = true)
 	{
 		setPauseInput (val);
 	}
@@ -1508,7 +1508,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 
 	public void buyLife ()
 	{
-		gameData.spendGems (14); 
+		gameData.spendGems (GameData.LIVES_COST); 
 
 		gameData.RefillLives ();
 		showPurchaseCompletePanel ();
@@ -1526,7 +1526,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 		// Section files are numbered from 1, so index 0 loads MapSection1.
 		index++;
 		GameObject loadedAsset = Resources.Load ("MapSections/MapSection" + index) as GameObject;
-		GameObject loadedMap = (GameObject)Instantiate (loadedAsset);
+		GameObject loadedMap = Instantiate (loadedAsset);
 		loadedMap.transform.position = pos;
 		checkOpenDoor (loadedMap);
 		instantiatedMapSections.Add (loadedMap.GetComponent <MapSection> ());
