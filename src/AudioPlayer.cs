@@ -291,11 +291,11 @@ public class AudioPlayer : MonoBehaviour
             delay = time;
             return this;
         }
-        void ss()
+        void RemoveBlock()
         {
             blockedSounds.Remove(clip);
         }
-        void su()
+        void StopPlaying()
         {
             Stop();
         }
