@@ -8,14 +8,14 @@ public class FacebookConfirmPanel : MonoBehaviour
     [SerializeField]
     private GameObject col;
 
-    private Action f;
+    private Action onYes;
 
     /// <summary>
     /// Runs the callback stored by Open; calling this before Open throws on a null delegate.
     /// </summary>
     public void YesPressed()
     {
-        f();
+        onYes();
         Close();
         SetAsked();
     }
@@ -26,12 +26,12 @@ public class FacebookConfirmPanel : MonoBehaviour
         SetAsked();
     }
 
-    public void Open(Action f)
+    public void Open(Action onYes)
     {
         gameObject.SetActive(true);
         tween.PlayForward();
         col.SetActive(true);
-        this.f = f;
+        this.onYes = onYes;
     }
 
     public void Close()
