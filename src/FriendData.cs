@@ -319,8 +319,8 @@ public class FriendData : MonoBehaviour {
 		}
 	
 		GameObject batchPref = Resources.Load("PFBatchUpdator") as GameObject;
-		GameObject newThing = (GameObject) Instantiate(batchPref);
-		newThing.GetComponent<PlayFabBatchUpator>().processBatch(dataBatches, refreshDataBatches);
+		GameObject batchUpdater = Instantiate(batchPref);
+		batchUpdater.GetComponent<PlayFabBatchUpator>().processBatch(dataBatches, refreshDataBatches);
 	}
 
 
@@ -387,13 +387,12 @@ public class FriendData : MonoBehaviour {
 	}
 
 	private void addScore(FriendItem fi, PFUser pf){
-		MixUser current;
-		current = new MixUser(fi, pf);
+		MixUser current = new MixUser(fi, pf);
 		if(current.isYou()){
 			youMixUser = current;
 		}
 		// Stops at the user's first level with no score, so later levels are never considered.
-		for(int i = 0;i<160;i++){
+		for(int i = 0;i<GameData.MAX_LEVEL;i++){
 			if(!current.hasLevel(i)){
 				return;
 			}
@@ -405,10 +404,10 @@ public class FriendData : MonoBehaviour {
 				// and a lower one changes nothing.
 				bool EqualOnLevel = false;
 				bool HigherThanLevel = false;
-				foreach(MixUser temp in topList[i]){
-					if(current.getLevelScore(i) == temp.getLevelScore(i)){
+				foreach(MixUser holder in topList[i]){
+					if(current.getLevelScore(i) == holder.getLevelScore(i)){
 						EqualOnLevel = true;
-					} else if(current.getLevelScore(i) > temp.getLevelScore(i)){
+					} else if(current.getLevelScore(i) > holder.getLevelScore(i)){
 						HigherThanLevel = true;
 					}
 				}
