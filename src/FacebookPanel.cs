@@ -151,8 +151,7 @@ public class FacebookPanel : Panel {
             }
             if(friendList != null && friendList.Count > 0) {
                 foreach(PFUser f in friendList) {
-                    PFUser profile = f;
-                    mixUsers.Add(new MixUser(null,profile));
+                    mixUsers.Add(new MixUser(null,f));
                 }
             }
             // Sorted by descending score: built-in characters by animFriendScore, friends by
@@ -161,8 +160,7 @@ public class FacebookPanel : Panel {
             int youIndex = 0;
             int friendIndex = 0;
             foreach(MixUser mu in mixUsersSorted) {
-                GameObject friendDisplay = this.friendPrefab;
-                GameObject profileInst = NGUITools.AddChild(this.grid.gameObject,friendDisplay);
+                GameObject profileInst = NGUITools.AddChild(this.grid.gameObject,this.friendPrefab);
                 FriendItemShrinker shrinker = profileInst.AddComponent<FriendItemShrinker>();
                 shrinker.init(this.leftBound,this.rightBound);
                 FriendItem item = profileInst.GetComponent<FriendItem>();
@@ -228,14 +226,13 @@ public class FacebookPanel : Panel {
     /// </summary>
     void setupPeep() {
         //for the initial first tutorial
-        GameObject friendDisplay = this.friendPrefab;
-        GameObject profileInst = NGUITools.AddChild(this.grid.gameObject,friendDisplay);
+        GameObject profileInst = NGUITools.AddChild(this.grid.gameObject,this.friendPrefab);
         FriendItemShrinker shrinker = profileInst.AddComponent<FriendItemShrinker>();
         shrinker.init(this.leftBound,this.rightBound);
         FriendItem item = profileInst.GetComponent<FriendItem>();
-        FriendItem temp = defaultFriends[0].GetComponent<FriendItem>();
-        item.InitDefault(temp.animFriendScore,temp.uniqueId,false,this);
-        item.setFromPref(temp);
+        FriendItem peepPrefab = defaultFriends[0].GetComponent<FriendItem>();
+        item.InitDefault(peepPrefab.animFriendScore,peepPrefab.uniqueId,false,this);
+        item.setFromPref(peepPrefab);
         peepFriend = profileInst;
         grid.Reposition();
     }
@@ -559,8 +556,8 @@ public class FriendItem : MonoBehaviour {
             nameLabel.text = "You";
             // Shows the current level plus one, capped at 160.
             levelLabel.text = "" + ((GameData.getGameData().getCurrentLevel()+1));
-            if(GameData.getGameData().getCurrentLevel()+1 > 160) {
-                levelLabel.text = "" + 160;
+            if(GameData.getGameData().getCurrentLevel()+1 > GameData.MAX_LEVEL) {
+                levelLabel.text = "" + GameData.MAX_LEVEL;
             }
         }
         else {
@@ -600,13 +597,13 @@ public class FriendItem : MonoBehaviour {
     public void setBestLevel(int bestLev) {
         if(you) {
             levelLabel.text = "" + ((GameData.getGameData().getCurrentLevel()+1));
-            if(GameData.getGameData().getCurrentLevel()+1 > 160) {
-                levelLabel.text = "" + 160;
+            if(GameData.getGameData().getCurrentLevel()+1 > GameData.MAX_LEVEL) {
+                levelLabel.text = "" + GameData.MAX_LEVEL;
             }
         }
         else {
-            if(bestLev >= 160) {
-                bestLev = 160;
+            if(bestLev >= GameData.MAX_LEVEL) {
+                bestLev = GameData.MAX_LEVEL;
             }
             levelLabel.text = "" + bestLev;
         }
