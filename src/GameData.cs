@@ -618,24 +618,24 @@ public class GameData : MonoBehaviour
 			return MAX_LIVES;
 		}
 
-		int LIFE_AMOUNT = PlayerPrefs.GetInt("lives");
+		int lifeAmount = PlayerPrefs.GetInt("lives");
 
-		if (LIFE_AMOUNT < MAX_LIVES)
+		if (lifeAmount < MAX_LIVES)
 		{
 			if(PlayerPrefs.HasKey("lost_live"))
 			{
 				//Calculate lives increment
 				int lifeIncrement = GetLifeIncrement();
 
-				LIFE_AMOUNT += lifeIncrement;
+				lifeAmount += lifeIncrement;
 				
 				// Once full the timer key is removed, so no further regeneration is counted until
 				// a life is used again.
-				if (LIFE_AMOUNT >= MAX_LIVES)
+				if (lifeAmount >= MAX_LIVES)
 				{
 					//Ok, sweet, they have more than max lives
 					PlayerPrefs.DeleteKey("lost_live");
-					LIFE_AMOUNT = MAX_LIVES;
+					lifeAmount = MAX_LIVES;
 				}
 				else
 				{
@@ -648,9 +648,9 @@ public class GameData : MonoBehaviour
 					PlayerPrefs.SetString("lost_live", Convert.ToString(newTime.Ticks));
 				}
 				
-				PlayerPrefs.SetInt("lives", LIFE_AMOUNT);
+				PlayerPrefs.SetInt("lives", lifeAmount);
 				PlayerPrefs.Save();
-				return LIFE_AMOUNT;
+				return lifeAmount;
 			}
 			else
 			{
@@ -737,11 +737,11 @@ public class GameData : MonoBehaviour
 	
 	public bool UseLife(int level)
 	{
-		int LIFE_AMOUNT = GetLives();
+		int lifeAmount = GetLives();
 		level += 1; //Time for backward compatability, for some reason, the old system produced a setup where the current level was one less then
 		//both game data and the analytics actual current level
 		
-		if (LIFE_AMOUNT <= 0)
+		if (lifeAmount <= 0)
 		{
 			Debug.Log("Returning false in use lives");
 			return false; //FAIL!
@@ -755,10 +755,10 @@ public class GameData : MonoBehaviour
 		}
 		
 		//Set save the lives
-		PlayerPrefs.SetInt("lives", LIFE_AMOUNT - 1);
+		PlayerPrefs.SetInt("lives", lifeAmount - 1);
 		PlayerPrefs.Save();
 		// The lives-full reminder: one life back per wait from lost_live.
-		doHeartsPush(new DateTime(Convert.ToInt64(PlayerPrefs.GetString("lost_live"))) + new TimeSpan(GetLifeWaitTime().Ticks * (MAX_LIVES - LIFE_AMOUNT + 1)));
+		doHeartsPush(new DateTime(Convert.ToInt64(PlayerPrefs.GetString("lost_live"))) + new TimeSpan(GetLifeWaitTime().Ticks * (MAX_LIVES - lifeAmount + 1)));
 		
 		foreach (LifeUpdate lifeUpdate in lifeUpdateList)
 		{
