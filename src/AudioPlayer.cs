@@ -55,8 +55,7 @@ public class AudioPlayer : MonoBehaviour
             return _instance == null ? null : _instance.gameObject.AddComponent<AudioSource>();
         }
 
-        AudioSource source = unusedSources.Dequeue();
-        return source;
+        return unusedSources.Dequeue();
     }
 
     public class Sound

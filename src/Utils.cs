@@ -79,8 +79,7 @@ public class Utils : MonoBehaviour {
 	public static Coroutine DelayedCall(MonoBehaviour on, System.Action f, float time){
 		// Waits in scaled time. The call never happens if on is disabled or destroyed first; the
 		// returned Coroutine can be passed to StopCoroutine.
-		IEnumerator coroutine = After (f, time);
-		return on.StartCoroutine (coroutine);
+		return on.StartCoroutine (After (f, time));
 	}
 
 	private static IEnumerator After(System.Action f, float time){
