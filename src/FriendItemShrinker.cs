@@ -6,9 +6,9 @@ public class FriendItemShrinker : MonoBehaviour {
 	public UIWidget leftWidget;
 	public UIWidget rightWidget;
 
-	public void init(UIWidget l, UIWidget r){
-		leftWidget = l;
-		rightWidget = r;
+	public void init(UIWidget left, UIWidget right){
+		leftWidget = left;
+		rightWidget = right;
 	}
 	
 	// Update is called once per frame
