@@ -40,7 +40,7 @@ public class PlayFabBatchUpator : MonoBehaviour  {
 	public void runCall(Dictionary<string, string> data){
 		PlayFabControl.SetUserData(
 			data,
-			success1 => {
+			success => {
 				foreach(KeyValuePair<string, string> entry in data){
 					// Keys that start with "LB" are leaderboard values. Their stored value is kept
 					// under the key without the prefix, so "LBstars" is stored as "PFLBstars".
@@ -56,7 +56,7 @@ public class PlayFabBatchUpator : MonoBehaviour  {
 				}
 			
 			},
-			fail1 => {
+			fail => {
 				Debug.Log("Failed to set user data");
 			});
 	}
