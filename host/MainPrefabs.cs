@@ -93,7 +93,6 @@ public static class MainPrefabs
 	{
 		var keep = new List<FieldInfo>();
 		var empty = new List<FieldInfo>();
-		var fields = new List<FieldInfo>();
 		for (Type t = c.GetType(); t != null && t.Assembly == typeof(GameController).Assembly; t = t.BaseType)
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 			{
@@ -770,7 +769,7 @@ public static class MainPrefabs
 		((TweenRotation)wb.rotateLeft).to = new Vector3(0, 0, 10);
 		wb.rotateRight = Tween<TweenRotation>(body, 0.3f);
 		((TweenRotation)wb.rotateRight).to = new Vector3(0, 0, -10);
-		TScale(((BoxControl)wb).textMesh.gameObject, Vector3.one, Vector3.one * 1.3f, 0.15f);
+		TScale(wb.textMesh.gameObject, Vector3.one, Vector3.one * 1.3f, 0.15f);
 	}
 
 	/// <summary>One cannon arm of the seal: a block of its own that fires from its spawn point.</summary>
