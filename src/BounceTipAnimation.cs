@@ -55,7 +55,7 @@ public class BounceTipAnimation : TutAnimation {
 
 	public TMPro.TextMeshPro bubbleTwoText;
 
-	private Vector3 ypOp;
+	private Vector3 yellowOrigPos;
 	public Vector3 yellowOrigScale; 
 
 	private Vector3 addPenguinOrigPos;

@@ -23,7 +23,7 @@ public class DropDownAnimation : TutAnimation {
 	public Vector3 startPos;
 	public GameObject fireExplode;
 	public GameObject panel;
-	private Vector3 ypOp;
+	private Vector3 yellowOrigPos;
 	public TweenPosition dropDown;
 	public Vector3 yellowOrigScale;
 

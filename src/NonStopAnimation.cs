@@ -22,7 +22,7 @@ public class NonStopAnimation : TutAnimation {
 	public GameObject panel;
 	public TweenPosition walrusEyeBrows;
 	
-	Vector3 ypOp;
+	Vector3 yellowOrigPos;
 	public Vector3 yellowOrigScale;
 	
 	Vector3 addPenguinOrigPos;

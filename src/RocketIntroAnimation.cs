@@ -24,7 +24,7 @@ public class RocketIntroAnimation : TutAnimation {
 	public GameObject panel;
 
 	Vectrosity.VectorLine[] vecLines = new Vectrosity.VectorLine[1];
-	Vector3 ypOp;
+	Vector3 rocketOrigPos;
 	public Vector3 yellowOrigScale;
 
 	public float texOffset;
@@ -55,7 +55,7 @@ public class RocketIntroAnimation : TutAnimation {
 	void Start() {
 		origPenguinPos = penguin.transform.localPosition;
 
-		ypOp = rocketPeng.transform.localPosition;
+		rocketOrigPos = rocketPeng.transform.localPosition;
 		yellowOrigScale = rocketPeng.transform.localScale;
 
 		originalRot = rocketPeng.transform.rotation;
@@ -73,7 +73,7 @@ public class RocketIntroAnimation : TutAnimation {
 
 			leftSpin.SetActive(true);
 			rocketPeng.transform.rotation = originalRot;
-			rocketPeng.transform.localPosition = ypOp;
+			rocketPeng.transform.localPosition = rocketOrigPos;
 			rocketPeng.transform.localScale = yellowOrigScale;
 			rocketPeng.GetComponent<UITexture>().enabled = true;
 
