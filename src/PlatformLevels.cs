@@ -1508,7 +1508,7 @@ public class PlatformLevels : MonoBehaviour, HandleInput, InputLockable
 
 	public void buyLife ()
 	{
-		gameData.spendGems (GameData.LIVES_COST); 
+		gameData.spendGems (14); 
 
 		gameData.RefillLives ();
 		showPurchaseCompletePanel ();
